@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+public class SavevImageFromInternet
+{
+   
+}

@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using UnityEngine;
+using TMPro;
+
+
+public class SkinManager : MonoBehaviour
+{
+	public static SkinManager instance;
+
+	public List<Sprite> skin1;
+	public List<Sprite> shadowImages;
+
+	public int currentSkin;
+
+	public void Awake()
+	{
+		LoadLastPlayedSkin();
+		instance = this;
+
+	}
+
+	public void LoadLastPlayedSkin()
+	{
+		currentSkin = 1;
+
+    }
+
+	void Start()
+	{
+		// Keeps this object alive across scene loads so the chosen theme number persists between
+		// scenes.
+		DontDestroyOnLoad(this);
+		instance = this;
+    }
+
+	public void SetSkin(int number)
+	{
+		currentSkin = number;
+		// The number is also written to PlayerPrefs under "skin_number".
+		PlayerPrefs.SetInt("skin_number", number);
+	}
+
+	public List<Sprite> SetSkin(SkinType type)
+	{
+		switch (type)
+		{
+			case SkinType.SkinA:
+				currentSkin = 1;
+				return skin1;
+
+		
+		}
+		return null;
+	}
+
+	public List<Sprite> GetCurrentSkin()
+	{
+		// Only theme 1 has a sprite list here. Any other number returns null, so callers must
+		// handle null.
+		switch (currentSkin)
+		{
+			case 1:
+				return skin1;
+
+		}
+		return null;
+	}
+	public SkinType GetCurrentSkinType()
+    {
+		switch (currentSkin)
+		{
+			case 1:
+				return SkinType.SkinA;
+			case 2:
+				return SkinType.SkinB;
+			case 3:
+				return SkinType.SkinD;
+			case 4:
+				return SkinType.SkinE;
+
+		}
+		// Numbers outside 1 to 4 fall back to SkinA, the same as theme 1.
+		return SkinType.SkinA;
+	}
+
+	public SkinType1 GetCurrentSkinName()
+	{
+		switch (currentSkin)
+		{
+			case 1:
+				return SkinType1.Wooden;
+			case 2:
+				return SkinType1.Color;
+			case 3:
+				return SkinType1.Engraving;
+			case 4:
+				return SkinType1.Leather;
+
+		}
+		// Unknown numbers fall back to Wooden.
+		return SkinType1.Wooden;
+	}
+
+	// Update is called once per frame
+	void Update()
+	{
+
+	}
+}
