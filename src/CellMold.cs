@@ -10,11 +10,11 @@ public struct CellMoldInfo
     public Vector2 position;
     public int value;
 
-    public CellMoldInfo(bool isFilledByCell, Vector2 pos, int val)
+    public CellMoldInfo(bool isFilledByCell, Vector2 pos, int skin)
     {
         IsFilledByCell = isFilledByCell;
         position = pos;
-        value = val;
+        value = skin;
     }
 }
 

@@ -70,12 +70,11 @@ public class GameState
 
     public void SetData(GameState gameState)
     {
-        // The counters are copied from the shared instance, not from the argument; only the block
-        // lists come from gameState, and they are shared rather than copied.
-        currentScore = _instance.currentScore;
-        currentNumOfGameover = _instance.currentNumOfGameover;
-        currentNumOfMove = _instance.currentNumOfMove;
-        isPlaying = _instance.isPlaying;
+        // The block lists are shared with gameState rather than copied.
+        currentScore = gameState.currentScore;
+        currentNumOfGameover = gameState.currentNumOfGameover;
+        currentNumOfMove = gameState.currentNumOfMove;
+        isPlaying = gameState.isPlaying;
         singleBlockStates = gameState.singleBlockStates;
         blockStates = gameState.blockStates;
     }

@@ -339,7 +339,7 @@ public class Shape : MonoBehaviour
         // Spacing is 0.7 of the board spacing. Example: with a board spacing of 1.0, a 4-cell
         // piece puts (0,0) at (-0.35,-0.35) and (1,1) at (0.35,0.35), which centres the block on
         // the shape origin.
-        float beginX = ValdalorConst.cellDistanceOnBoard * 0.7f;
+        float beginX = TenxConst.cellDistanceOnBoard * 0.7f;
         float offsetY = 0f;
         // Cells sit at local z = -5. This keeps them in front of the shape's own z.
         int Z = 5;
@@ -388,7 +388,7 @@ public class Shape : MonoBehaviour
     /// </summary>
     public void SetPositionAllCell1()
     {
-        float beginX = ValdalorConst.cellDistanceOnBoard * 0.7f ;
+        float beginX = TenxConst.cellDistanceOnBoard * 0.7f ;
         float offsetY = 0f;
         int Z = 5;
         originalPos = new List<Vector3>();
@@ -435,7 +435,7 @@ public class Shape : MonoBehaviour
     //Tinh toán vị trí các ô
     public void SetPositionAllCell()
     {
-        float beginX = ValdalorConst.cellDistanceOnBoard*0.7f;
+        float beginX = TenxConst.cellDistanceOnBoard*0.7f;
         float offsetY = 0f;
         int Z = 5;
         originalPos = new List<Vector3>();
@@ -854,7 +854,7 @@ public class Shape : MonoBehaviour
     /// </summary>
     private IEnumerator RotateShape2Cells()
     {
-        float distance = 0.7f * ValdalorConst.cellDistanceOnBoard;
+        float distance = 0.7f * TenxConst.cellDistanceOnBoard;
         Vector2 averagePos = GetAverage2Coordinates((Vector2)cells[0].transform.localPosition, (Vector2)cells[1].transform.localPosition);
 
         float duration = 0.1f;

@@ -1,0 +1,10 @@
+/// <summary>
+/// Names of the block sprite sets, in the order of SkinManager's theme numbers 1 to 4.
+/// </summary>
+public enum SkinType1
+{
+    Wooden,
+    Color,
+    Engraving,
+    Leather
+}

@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine.Networking (UnityWebRequest, UnityWebRequestTexture,
+// DownloadHandlerTexture). It really fetches, but only local files and servers on this machine
+// (loopback); any other host fails as on a device without a network.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class DownloadHandler
+    {
+        public byte[] data;
+        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
+    }
+
+    public class DownloadHandlerTexture : DownloadHandler
+    {
+        public static Texture2D GetContent(UnityWebRequest request)
+        {
+            var tex = new Texture2D(2, 2);
+            tex.LoadImage(request.downloadHandler.data);
+            return tex;
+        }
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public string url;
+        public int timeout;
+        public string error;
+        public long responseCode;
+        public bool isNetworkError, isHttpError;
+        public DownloadHandler downloadHandler = new DownloadHandler();
+
+        public UnityWebRequest(string url) { this.url = url; }
+        public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            var op = new UnityWebRequestAsyncOperation();
+            Task.Run(async () =>
+            {
+                try
+                {
+                    var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+                    if (!uri.IsAbsoluteUri || uri.IsFile) downloadHandler.data = File.ReadAllBytes(uri.IsAbsoluteUri ? uri.LocalPath : url);
+                    else if (!uri.IsLoopback) throw new IOException("Cannot resolve destination host");
+                    else
+                    {
+                        using var http = new HttpClient { Timeout = TimeSpan.FromSeconds(timeout > 0 ? timeout : 30) };
+                        var response = await http.GetAsync(uri);
+                        responseCode = (long)response.StatusCode;
+                        isHttpError = !response.IsSuccessStatusCode;
+                        if (isHttpError) error = "HTTP " + responseCode;
+                        downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
+                    }
+                }
+                catch (Exception ex) { isNetworkError = true; error = ex.Message; }
+                op.progress = 1f;
+                op.isDone = true;
+            });
+            return op;
+        }
+
+        public void Dispose() { }
+    }
+
+    public static class UnityWebRequestTexture
+    {
+        public static UnityWebRequest GetTexture(string url) => new UnityWebRequest(url) { downloadHandler = new DownloadHandlerTexture() };
+    }
+}
