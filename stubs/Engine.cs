@@ -69,6 +69,19 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             SceneManager.Reset();
+            PlayerPrefs.Reload();
+            AudioSource.playCount = 0;
+            Application.openedUrls.Clear();
+            AndroidJavaObject.calls.Clear();
+            VibrationManager.count = 0;
+            Firebase.Analytics.FirebaseAnalytics.events.Clear();
+            Firebase.RemoteConfig.FirebaseRemoteConfig.Reset();
+            GoogleMobileAds.Api.RewardBasedVideoAd.Reset();
+            GoogleMobileAds.Api.InterstitialAd.shownTotal = 0;
+            GoogleMobileAds.Api.BannerView.last = null;
+            GooglePlayGames.PlayGamesPlatform.Reset();
+            Purchasing.UnityPurchasing.Reset();
+            NativeShare.shared.Clear();
         }
 
         public static IEnumerable<GameObject> Walk(GameObject root)

@@ -90,6 +90,7 @@ namespace UnityEngine.Purchasing
         internal static bool answerPaid;
         internal static void PaidAnswerForTests(bool paid) => answerPaid = paid;
         public static List<string> attempts = new List<string>();
+        internal static void Reset() { attempts.Clear(); answerPaid = false; }
 
         class Store : IStoreController, IExtensionProvider
         {

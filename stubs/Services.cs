@@ -61,6 +61,8 @@ namespace Firebase.RemoteConfig
         /// <summary>Setting PLAYER_REMOTE_CONFIG: a JSON object of keys and values that the "server" serves.</summary>
         static string ServerFile => Environment.GetEnvironmentVariable("PLAYER_REMOTE_CONFIG");
 
+        internal static void Reset() { defaults.Clear(); fetched.Clear(); active.Clear(); }
+
         public static void SetDefaults(IDictionary<string, object> values)
         {
             foreach (var kv in values) defaults[kv.Key] = kv.Value;
@@ -261,6 +263,13 @@ namespace GooglePlayGames
         public static List<string> reports = new List<string>();
         public static int leaderboardShown, signInTries;
         public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration config) => Instance = new PlayGamesPlatform();
+        internal static void Reset()
+        {
+            Instance = new PlayGamesPlatform();
+            UnityEngine.Social.Active = Instance;
+            reports.Clear();
+            leaderboardShown = signInTries = 0;
+        }
         public static PlayGamesPlatform Activate() { UnityEngine.Social.Active = Instance; return Instance; }
 
         public ILocalUser localUser => this;

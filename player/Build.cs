@@ -1,0 +1,101 @@
+// Helpers that build scenes and prefabs in code, the way the designer set them up in the editor.
+using System;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Build
+    {
+        static readonly Assembly game = typeof(CanvasGame).Assembly;
+
+        public static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0, float z = 0)
+        {
+            var go = new GameObject(name);
+            if (parent != null) go.transform.SetParent(parent, false);
+            go.transform.localPosition = new Vector3(x, y, z);
+            return go;
+        }
+
+        public static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
+
+        /// <summary>An object with one component, filled by Fill.</summary>
+        public static T Comp<T>(string name, Transform parent = null, float x = 0, float y = 0) where T : Component =>
+            Fill(Obj(name, parent, x, y).AddComponent<T>());
+
+        /// <summary>A canvas prefab or scene object: a Canvas and the panel script, filled.</summary>
+        public static T Canvas<T>(string name, Transform parent = null) where T : Component
+        {
+            var go = Obj(name, parent);
+            go.AddComponent<Canvas>();
+            return Fill(go.AddComponent<T>());
+        }
+
+        public static Sprite Sprite(string name) => UnityEngine.Sprite.Blank(name);
+
+        public static Button Button(string name, Transform parent, float x = 0, float y = 0)
+        {
+            var go = Obj(name, parent, x, y);
+            go.AddComponent<Image>();
+            return go.AddComponent<Button>();
+        }
+
+        /// <summary>
+        /// Fills the component's unset fields of UI and object types with children named after the
+        /// field, and wires each public parameterless Button... method to the button of that name.
+        /// </summary>
+        public static T Fill<T>(T c, params string[] wiredElsewhere) where T : Component
+        {
+            for (var t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    if (f.GetValue(c) is UnityEngine.Object o && o) continue;
+                    var value = Make(f.Name, f.FieldType, c.transform);
+                    if (value != null) f.SetValue(c, value);
+                }
+                foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                {
+                    if (!m.Name.StartsWith("Button") || m.GetParameters().Length != 0 || m.ReturnType != typeof(void) || wiredElsewhere.Contains(m.Name)) continue;
+                    var field = t.GetField(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
+                    var button = field?.GetValue(c) as Button
+                        ?? c.transform.Find(m.Name)?.GetComponent<Button>()
+                        ?? Button(m.Name, c.transform);
+                    button.name = m.Name;
+                    button.onClick.AddPersistentListener(c, m.Name);
+                }
+            }
+            return c;
+        }
+
+        static object Make(string name, Type type, Transform parent)
+        {
+            if (type == typeof(UnityEngine.Sprite)) return Sprite(name);
+            if (type == typeof(GameObject)) { var g = Obj(name, parent); g.AddComponent<Image>(); return g; }
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return Obj(name, parent).transform;
+            if (type == typeof(Button)) return Button(name, parent);
+            if (type == typeof(Text) || type == typeof(Image) || type == typeof(TextMesh) || type == typeof(TextMeshPro)
+                || type == typeof(TextMeshProUGUI) || type == typeof(SpriteRenderer) || type == typeof(Canvas))
+                return Obj(name, parent).AddComponent(type);
+            return null;
+        }
+
+        public static void Wire(Button button, Component target, params string[] methods)
+        {
+            foreach (var m in methods) button.onClick.AddPersistentListener(target, m);
+        }
+
+        public static Camera Camera(float size = 7f)
+        {
+            var go = Obj("Main Camera", null, 0, 0, -10);
+            go.tag = "MainCamera";
+            var cam = go.AddComponent<Camera>();
+            cam.orthographicSize = size;
+            return cam;
+        }
+    }
+}
