@@ -31,7 +31,15 @@ namespace Player
         {
             var go = Obj(name, parent);
             go.AddComponent<Canvas>();
-            return Fill(go.AddComponent<T>());
+            var c = go.AddComponent<T>();
+            // A panel's content sits in panelMain, which sits in its background panelBgr.
+            if (c is CanvasGame panel)
+            {
+                panel.panelBgr = Obj("panelBgr", go.transform);
+                panel.panelBgr.AddComponent<Image>();
+                panel.panelMain = Obj("panelMain", panel.panelBgr.transform);
+            }
+            return Fill(c);
         }
 
         public static Sprite Sprite(string name) => UnityEngine.Sprite.Blank(name);
@@ -49,22 +57,38 @@ namespace Player
         /// </summary>
         public static T Fill<T>(T c, params string[] wiredElsewhere) where T : Component
         {
-            for (var t = c.GetType(); t != null && t.Assembly == game; t = t.BaseType)
+            var content = (c as CanvasGame)?.panelMain?.transform ?? c.transform;
+            var type = c.GetType();
+            // The day and night buttons both toggle the theme, then show the other one.
+            if (type.GetField("btnDay") != null && type.GetMethod("ButtonToggleTheme") != null)
+            {
+                wiredElsewhere = wiredElsewhere.Append("ButtonToggleTheme").ToArray();
+                foreach (var f in new[] { "btnDay", "btnNight" })
+                {
+                    var b = Button(f, content);
+                    type.GetField(f).SetValue(c, b);
+                    Wire(b, c, "ButtonToggleTheme", "SetUpButtonChangeTheme");
+                }
+            }
+            for (var t = type; t != null && t.Assembly == game; t = t.BaseType)
             {
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     if (f.GetValue(c) is UnityEngine.Object o && o) continue;
-                    var value = Make(f.Name, f.FieldType, c.transform);
+                    var value = Make(f.Name, f.FieldType, content);
                     if (value != null) f.SetValue(c, value);
                 }
                 foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     if (!m.Name.StartsWith("Button") || m.GetParameters().Length != 0 || m.ReturnType != typeof(void) || wiredElsewhere.Contains(m.Name)) continue;
-                    var field = t.GetField(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
+                    // A button field named after the method (buttonX or btnX for ButtonX) is that button.
+                    var suffix = m.Name.Substring("Button".Length);
+                    var field = type.GetField(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase)
+                        ?? type.GetField("btn" + suffix, BindingFlags.Instance | BindingFlags.Public | BindingFlags.IgnoreCase);
                     var button = field?.GetValue(c) as Button
-                        ?? c.transform.Find(m.Name)?.GetComponent<Button>()
-                        ?? Button(m.Name, c.transform);
+                        ?? content.Find(m.Name)?.GetComponent<Button>()
+                        ?? Button(m.Name, content);
                     button.name = m.Name;
                     button.onClick.AddPersistentListener(c, m.Name);
                 }

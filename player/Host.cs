@@ -127,10 +127,12 @@ namespace Player
             var sb = new StringBuilder();
             sb.AppendLine("scene: " + Engine.activeScene);
             var live = Engine.Roots.SelectMany(Engine.Walk).Where(g => g.activeInHierarchy).ToList();
-            var panels = live.Where(g => g.GetComponent<CanvasGame>() != null).Select(g => g.name).ToList();
+            var panels = live.Where(g => g.GetComponent<CanvasGame>() is CanvasGame c && (c.panelBgr == null || c.panelBgr.activeInHierarchy))
+                .Select(g => g.name.Replace("(Clone)", "")).ToList();
             if (panels.Count > 0) sb.AppendLine("panels: " + string.Join(", ", panels));
             foreach (var g in live)
             {
+                if (g.transform.parent != null && g.transform.parent.GetComponent<Counter>() != null) continue;
                 string text = null;
                 if (g.GetComponent<Text>() is Text t && t.enabled) text = t.text;
                 else if (g.GetComponent<TextMesh>() is TextMesh m) text = m.text;

@@ -81,13 +81,10 @@ namespace Player
             home.buttonMoreGames = Obj("ButtonMoreGames", home.transform).AddComponent<ButtonMoreGames>();
             home.buttonMoreGames.icon = home.buttonMoreGames.gameObject.AddComponent<Image>();
             home.buttonMoreGames.gameObject.AddComponent<Button>();
-            home.btnGift = Button("ButtonGift", home.transform);
             home.btnMoregames = Button("ButtonMoregame", home.transform);
-            Fill(home, "ButtonToggleTheme");
+            Fill(home);
             home.panelVideo.AddComponent<DOTweenAnimation>();
             home.btnGift.image.sprite = home.sprActive;
-            Wire(home.btnDay, home, "ButtonToggleTheme", "SetUpButtonChangeTheme");
-            Wire(home.btnNight, home, "ButtonToggleTheme", "SetUpButtonChangeTheme");
         }
 
         // ---- Main game (normal and rotate) -----------------------------------------------------
