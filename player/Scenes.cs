@@ -173,7 +173,13 @@ namespace Player
 
             Prefab("Prefab/Canvas/CanvasSetting", () => Canvas<CanvasSetting>("CanvasSetting").gameObject);
             Prefab("Prefab/Canvas/CanvasMoregames", () => Canvas<CanvasMoregames>("CanvasMoregames").gameObject);
-            Prefab("Prefab/Canvas/CanvasPause", () => Canvas<CanvasPause>("CanvasPause").gameObject);
+            Prefab("Prefab/Canvas/CanvasPause", () =>
+            {
+                // Hidden until ButtonPause shows it.
+                var pause = Canvas<CanvasPause>("CanvasPause");
+                pause.panelBgr.SetActive(false);
+                return pause.gameObject;
+            });
             Prefab("Prefab/Canvas/CanvasGameoverAsk", () => Canvas<CanvasGameoverAsk>("CanvasGameoverAsk").gameObject);
             Prefab("Prefab/Canvas/CanvasGameOverAds", () => Canvas<CanvasGameoverAds>("CanvasGameOverAds").gameObject);
             Prefab("Prefab/Canvas/CanvasGameOver", () =>
