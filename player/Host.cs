@@ -80,7 +80,7 @@ namespace Player
         /// <summary>Clicks the active button, or tutorial button, of that name; the last made wins.</summary>
         public static string Tap(string name)
         {
-            var objects = Engine.Roots.SelectMany(Engine.Walk).Where(g => g.activeInHierarchy && g.name == name).ToList();
+            var objects = Engine.Roots.SelectMany(Engine.Walk).Where(g => g.activeInHierarchy && (g.name == name || g.name == name + "(Clone)")).ToList();
             var button = objects.Select(g => g.GetComponent<Button>()).LastOrDefault(b => b != null);
             string result;
             if (button != null)
@@ -132,7 +132,7 @@ namespace Player
             if (panels.Count > 0) sb.AppendLine("panels: " + string.Join(", ", panels));
             foreach (var g in live)
             {
-                if (g.transform.parent != null && g.transform.parent.GetComponent<Counter>() != null) continue;
+                if (g.transform.parent != null && (g.transform.parent.GetComponent<Counter>() != null || g.transform.parent.GetComponent<RowColCounter>() != null)) continue;
                 string text = null;
                 if (g.GetComponent<Text>() is Text t && t.enabled) text = t.text;
                 else if (g.GetComponent<TextMesh>() is TextMesh m) text = m.text;
@@ -143,7 +143,22 @@ namespace Player
                 .Select(b => b.name + (b.image != null && b.image.sprite != null && b.image.sprite.name != b.name ? "[" + b.image.sprite.name + "]" : "") + (b.interactable ? "" : "(off)"));
             sb.AppendLine("buttons: " + string.Join(" ", buttons));
             if (BoardLogic.instance) ShowBoard(sb, BoardLogic.instance);
+            if (Board.instance && Board.instance.cellsMold != null) ShowTutorialBoard(sb, Board.instance);
             return sb.ToString().TrimEnd();
+        }
+
+        static void ShowTutorialBoard(StringBuilder sb, Board board)
+        {
+            var molds = board.cellsMold;
+            sb.AppendLine("board (top row first; each cell: value or . with its world position on the left)");
+            for (int j = molds[0].Count - 1; j >= 0; j--)
+            {
+                var cells = molds.Select(col => col[j]).Select(m => m.IsFilledByCell ? m.value.ToString().PadLeft(3) : m.value > 0 ? ("(" + m.value + ")").PadLeft(3) : "  .");
+                sb.AppendLine($"  y={molds[0][j].transform.position.y:0.##} x={molds[0][j].transform.position.x:0.##}: {string.Concat(cells)}");
+            }
+            var spawn = SpawnManager.instance;
+            foreach (var shape in new[] { spawn.Shape1, spawn.Shape2, spawn.Shape3 }.Where(s => s && !s.filledOnBoard))
+                sb.AppendLine($"shape {shape.index}: at {P(shape.transform.position)}: {string.Join(" ", shape.cells.Where(c => c).Select(c => c.value + "@" + P(c.transform.position)))}");
         }
 
         static void ShowBoard(StringBuilder sb, BoardLogic board)

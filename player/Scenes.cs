@@ -18,6 +18,11 @@ namespace Player
             Engine.scenes["Home"] = Home;
             Engine.scenes["MainGameNewLogic"] = () => MainGame(false);
             Engine.scenes["MainGameRotateNewLogic"] = () => MainGame(true);
+            Engine.scenes["Tutorial1"] = () => Tutorial<CanvasTutorial1>(false, false);
+            Engine.scenes["Tutorial2"] = () => Tutorial<CanvasTutorial2>(false, false);
+            Engine.scenes["Tutorial3"] = () => Tutorial<CanvasTutorial2>(false, true);
+            Engine.scenes["TutorialRotate"] = () => Tutorial<CanvasTutorialRotate>(true, false);
+            Engine.scenes["TutorialRotate1"] = () => Tutorial<CanvasTutorialRotate>(true, false);
             Prefabs();
         }
 
@@ -130,6 +135,42 @@ namespace Player
             main.txtBestScore.text = "0";
         }
 
+        // ---- Tutorials: the first board generation ---------------------------------------------
+
+        static void Tutorial<T>(bool rotate, bool fromMainGame) where T : Component
+        {
+            Camera();
+            var controller = Obj("GameController").AddComponent<GameController>();
+            controller.tutorialMode = true;
+            controller.isRotateMode = rotate;
+            var holder = Obj("BoardHolder");
+            var board = Obj("Board", holder.transform).AddComponent<Board>();
+            board.CellMoldPrefab = Resources.Load<GameObject>("Prefabs/CellMold");
+            board.CounterPrefab = Resources.Load<GameObject>("Prefabs/RowColCounter");
+            board.FlyingScorePrefab = Resources.Load<GameObject>("Prefabs/FlyingScore");
+            board.LightLinePrefab = Resources.Load<GameObject>("Prefabs/LightLine");
+            board.ParticleClearBoard = Resources.Load<GameObject>("Prefabs/particle_clear_board");
+            board.ParticalSquarePrefab = Resources.Load<GameObject>("Prefabs/particle_square");
+            board.boardShadow = Obj("boardShadow", board.transform);
+            Fill(board);
+            var spawn = Obj("SpawnManager").AddComponent<SpawnManager>();
+            spawn.ShapePrefab = Resources.Load<GameObject>("Prefabs/Shape");
+            spawn.Mold1 = Obj("Mold1", spawn.transform, -2.2f, -4.5f);
+            spawn.Mold2 = Obj("Mold2", spawn.transform, 0, -4.5f);
+            spawn.Mold3 = Obj("Mold3", spawn.transform, 2.2f, -4.5f);
+            Obj("MagicHatEffectManager").AddComponent<MagicHatEffectManager>();
+            var canvas = Obj("Canvas");
+            canvas.AddComponent<Canvas>();
+            var tutorial = Obj(typeof(T).Name, canvas.transform).AddComponent<T>();
+            if (tutorial is CanvasTutorial2 tutorial2)
+            {
+                tutorial2.isCallFromMainGame = fromMainGame;
+                tutorial2.buttonMagicHat = Obj("buttonMagicHat", tutorial.transform, 2.6f, 5.2f);
+            }
+            Fill(tutorial);
+            if (tutorial is CanvasTutorial2 panel) Wire(panel.buttonOk2, panel, "ButtonOk");
+        }
+
         // ---- Prefabs ---------------------------------------------------------------------------
 
         static void Prefabs()
@@ -152,6 +193,48 @@ namespace Player
                 });
             }
             Prefab("Prefabs/Counter", () => Comp<Counter>("Counter").gameObject);
+            Prefab("Prefabs/CellMold", () =>
+            {
+                var mold = SpriteObj("CellMold");
+                mold.AddComponent<CellMold>();
+                return mold;
+            });
+            Prefab("Prefabs/RowColCounter", () =>
+            {
+                var counter = Comp<RowColCounter>("RowColCounter");
+                counter.gameObject.AddComponent<Animation>();
+                return counter.gameObject;
+            });
+            Prefab("Prefabs/LightLine", () =>
+            {
+                var line = SpriteObj("LightLine");
+                line.AddComponent<LightLineManager>();
+                return line;
+            });
+            Prefab("Prefabs/Shape", () =>
+            {
+                var shape = Obj("Shape");
+                shape.AddComponent<BoxCollider2D>().size = new Vector2(3, 3);
+                var cell = SpriteObj("Cell");
+                cell.AddComponent<Cell>();
+                shape.AddComponent<Shape>().cellPrefab = cell;
+                shape.AddComponent<ShapeBehavior>().cellPrefab = cell;
+                return shape;
+            });
+            Prefab("Prefabs/FlyingTextTutorial", () => Obj("FlyingTextTutorial").AddComponent<TextMesh>().gameObject);
+            Prefab("Prefabs/Button_GotIt", () =>
+            {
+                var button = SpriteObj("Button_GotIt");
+                button.AddComponent<ButtonTutorial>();
+                return button;
+            });
+            foreach (var name in new[] { "TutorialOverlay", "TutorialOverlay1" })
+                Prefab("Prefabs/" + name, () =>
+                {
+                    var overlay = Obj(name);
+                    SpriteObj("sprite", overlay.transform);
+                    return overlay;
+                });
             Prefab("Prefabs/FlyingScore", () => Comp<FlyinScoreManager>("FlyingScore").gameObject);
             foreach (var name in new[] { "particle_square", "particle_clear_board", "particle_star_gift", "particle_star_magichat",
                          "particle_star_explosion", "particle_best_score_day_mode", "particle_best_score_night_mode" })

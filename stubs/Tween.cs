@@ -44,7 +44,7 @@ namespace DG.Tweening
             catch (Exception ex) { Debug.LogError("tween callback: " + ex); if (Engine.rethrow) throw; }
         }
 
-        internal bool TargetGone => target is UnityEngine.Object o && !o;
+        internal virtual bool TargetGone => target is UnityEngine.Object o && !o;
 
         /// <summary>Renders the tween at time t after its delay; true once it is complete.</summary>
         internal bool StepTo(float t)
@@ -120,6 +120,9 @@ namespace DG.Tweening
 
         public Sequence() { ease = Ease.Linear; }
 
+        // A sequence whose tweens' targets were destroyed (a scene change) stops with them.
+        internal override bool TargetGone => items.Any(i => i.tween != null && i.tween.TargetGone);
+
         public Sequence Append(Tween t)
         {
             if (t == null) return this;
@@ -164,7 +167,6 @@ namespace DG.Tweening
                 if (i.done || t < i.at) continue;
                 if (i.callback != null) { i.done = true; Safe(i.callback); continue; }
                 if (i.tween.killed) { i.done = true; continue; }
-                if (i.tween.TargetGone) continue;
                 float local = t - i.at - i.tween.delay;
                 if (local < 0) continue;
                 if (!i.tween.played) { i.tween.played = true; Safe(i.tween.onPlay); }
