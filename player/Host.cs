@@ -25,6 +25,9 @@ namespace Player
             if (seed.HasValue) UnityEngine.Random.InitState(seed.Value);
             Scenes.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene("Load");
+            Frames(2);
+            // The app comes to the foreground once it has started, as a device tells it.
+            Engine.Broadcast("OnApplicationPause", false);
             for (int i = 0; i < 600 && Engine.activeScene != "Home"; i++) Engine.Step();
             Frames(3);
         }

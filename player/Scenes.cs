@@ -63,6 +63,9 @@ namespace Player
                 f.SetValue(audio, new AudioClip { name = f.Name });
             var skin = Obj("SkinManager").AddComponent<SkinManager>();
             skin.skin1 = Sprites("skin1", 7);
+            skin.skin2 = Sprites("skin2", 7);
+            skin.skin3 = Sprites("skin3", 7);
+            skin.skin4 = Sprites("skin4", 7);
             skin.shadowImages = Sprites("shadow", 7);
             Obj("MagicHatManager").AddComponent<MagicHatManager>();
             Obj("AdsManager").AddComponent<AdsManager>();
@@ -272,7 +275,40 @@ namespace Player
                 return panel.gameObject;
             });
             Prefab("Prefab/Canvas/CanvasBuyMagicHat", () => Canvas<CanvasBuyMagichHat>("CanvasBuyMagicHat").gameObject);
-            Prefab("Prefab/Canvas/CanvasShare", () => Canvas<CanvasShareSocial>("CanvasShare").gameObject);
+            Prefab("Prefab/Canvas/CanvasShare", () =>
+            {
+                var share = Obj("CanvasShare");
+                share.AddComponent<Canvas>();
+                var panel = share.AddComponent<CanvasShareSocial>();
+                panel.panelBgr = Obj("panelBgr", share.transform);
+                panel.panelBgr.AddComponent<Image>();
+                panel.panelMain = Obj("panelMain", share.transform);
+                // The board picture sits in a frame whose size the capture reads.
+                var frame = Obj("frame", panel.panelMain.transform);
+                panel.imgBoardResult = Obj("imgBoardResult", frame.transform).AddComponent<Image>();
+                return Fill(panel).gameObject;
+            });
+            Prefab("Prefab/Canvas/CanvasSkin", () =>
+            {
+                var skin = Canvas<CanvasSkin>("CanvasSkin");
+                skin.buttons = Enumerable.Range(1, 4).Select(i => Button("ButtonSkin" + i, skin.panelMain.transform)).ToList();
+                skin.txtNames = skin.buttons.Select(b => Obj("txtName", b.transform).AddComponent<Text>()).ToList();
+                return skin.gameObject;
+            });
+            Prefab("Prefab/Canvas/CanvasRankingShowNotiUpdate", () => Canvas<CanvasShowNoti>("CanvasRankingShowNotiUpdate").gameObject);
+            Prefab("Prefab/Canvas/CanvasRankingCongrat", () => Canvas<CanvasShowRanking>("CanvasRankingCongrat").gameObject);
+            Prefab("Prefab/Canvas/CanvasYourRanking", () =>
+            {
+                var ranking = Canvas<CanvasYourRanking>("CanvasYourRanking");
+                ranking.listMedalEnable = Sprites("medal", 7);
+                ranking.listMedalDisable = Sprites("medal_off", 7);
+                var scroll = Obj("scrollView", ranking.panelMain.transform).AddComponent<ScrollViewController>();
+                scroll.panel = (RectTransform)Obj("panel", scroll.transform).transform;
+                scroll.center = (RectTransform)Obj("center", scroll.transform).transform;
+                scroll.imgs = Enumerable.Range(0, 7).Select(i => Obj("medal " + i, scroll.panel, i * 300).AddComponent<Image>()).ToArray();
+                ranking.scrollView = scroll;
+                return ranking.gameObject;
+            });
             Prefab("Prefab/Canvas/Bonus/CanvasBonus", () => Canvas<CanvasBonus>("CanvasBonus").gameObject);
             foreach (var name in new[] { "Hat", "Light", "Bonus", "Bomb", "Circle" })
                 Prefab("Prefab/Canvas/Bonus/" + name, () => ImageObj(name));

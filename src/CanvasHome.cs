@@ -68,6 +68,10 @@ public class CanvasHome : CanvasGame
         SetUpLabelBestScore();
         SetUpButtonChangeTheme();
         LoadDataNewGame();
+        if (PlayerPrefs.GetInt(check_user_ver115, 0) == 0)
+        {
+            StartCoroutine(ShowNotiNewUpdate());
+        }
 
     }
     public void Update()

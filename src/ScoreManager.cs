@@ -68,7 +68,8 @@ public class ScoreManager : MonoBehaviour
                 return PlayerPrefs.GetInt(ScoreManager.key_best_score, 0);
             }
         }
-        return 0;
+        // Outside a game (Home) the higher best score of the two modes counts, as Home shows it.
+        return Mathf.Max(GetBestScoreNonRotate(), GetBestScoreRotate());
     }
 
     public static int GetBestScoreNonRotate()

@@ -7,7 +7,7 @@ public class SkinManager : MonoBehaviour
 {
 	public static SkinManager instance;
 
-	public List<Sprite> skin1;
+	public List<Sprite> skin1, skin2, skin3, skin4;
 	public List<Sprite> shadowImages;
 
 	public int currentSkin;
@@ -21,7 +21,7 @@ public class SkinManager : MonoBehaviour
 
 	public void LoadLastPlayedSkin()
 	{
-		currentSkin = 1;
+		currentSkin = PlayerPrefs.GetInt("skin_number", 1);
 
     }
 
@@ -55,13 +55,17 @@ public class SkinManager : MonoBehaviour
 
 	public List<Sprite> GetCurrentSkin()
 	{
-		// Only theme 1 has a sprite list here. Any other number returns null, so callers must
-		// handle null.
+		// Numbers outside 1 to 4 return null, so callers must handle null.
 		switch (currentSkin)
 		{
 			case 1:
 				return skin1;
-
+			case 2:
+				return skin2;
+			case 3:
+				return skin3;
+			case 4:
+				return skin4;
 		}
 		return null;
 	}

@@ -177,8 +177,34 @@ namespace UnityEngine
 
         // ---- the frame -------------------------------------------------------------------------
 
+        /// <summary>
+        /// The main thread: a frame runs as a task of this scheduler, so the continuations the
+        /// scripts chain onto tasks (remote config's fetch) run on it at the next frame.
+        /// </summary>
+        sealed class MainThread : System.Threading.Tasks.TaskScheduler
+        {
+            readonly System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task> queue = new System.Collections.Concurrent.ConcurrentQueue<System.Threading.Tasks.Task>();
+            internal System.Threading.Tasks.Task frame;
+            protected override void QueueTask(System.Threading.Tasks.Task task) => queue.Enqueue(task);
+            protected override bool TryExecuteTaskInline(System.Threading.Tasks.Task task, bool queued) => task == frame && TryExecuteTask(task);
+            protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() => queue.ToArray();
+            internal void RunPending()
+            {
+                while (queue.TryDequeue(out var task)) TryExecuteTask(task);
+            }
+        }
+        static readonly MainThread mainThread = new MainThread();
+
         public static void Step()
         {
+            var frame = mainThread.frame = new System.Threading.Tasks.Task(StepFrame);
+            frame.RunSynchronously(mainThread);
+            if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
+        }
+
+        static void StepFrame()
+        {
+            mainThread.RunPending();
             Time.Advance();
             foreach (var mb in Behaviours().ToList())
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }

@@ -41,11 +41,12 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             var op = new UnityWebRequestAsyncOperation();
-            Task.Run(async () =>
+            var uri = new Uri(url, UriKind.RelativeOrAbsolute);
+            // A local file is read at once; a server on this machine answers in the background.
+            Func<Task> fetch = async () =>
             {
                 try
                 {
-                    var uri = new Uri(url, UriKind.RelativeOrAbsolute);
                     if (!uri.IsAbsoluteUri || uri.IsFile) downloadHandler.data = File.ReadAllBytes(uri.IsAbsoluteUri ? uri.LocalPath : url);
                     else if (!uri.IsLoopback) throw new IOException("Cannot resolve destination host");
                     else
@@ -61,7 +62,9 @@ namespace UnityEngine.Networking
                 catch (Exception ex) { isNetworkError = true; error = ex.Message; }
                 op.progress = 1f;
                 op.isDone = true;
-            });
+            };
+            if (!uri.IsAbsoluteUri || uri.IsFile) fetch().Wait();
+            else Task.Run(fetch);
             return op;
         }
 

@@ -178,15 +178,26 @@ namespace UnityEngine
         public bool isDone;
     }
 
-    /// <summary>Android's Java bridge: records each call and returns nothing (no app is installed).</summary>
+    /// <summary>
+    /// Android's Java bridge: records each call. Objects asked for (the activity, its package
+    /// manager) stand in empty; no other app is installed, so a launch intent is null.
+    /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public static List<string> calls = new List<string>();
         protected readonly string className;
         public AndroidJavaObject(string className, params object[] args) { this.className = className; calls.Add("new " + className); }
-        public T Call<T>(string method, params object[] args) { calls.Add(className + "." + method + "(" + string.Join(", ", args) + ")"); return default; }
+        public T Call<T>(string method, params object[] args)
+        {
+            calls.Add(className + "." + method + "(" + string.Join(", ", args) + ")");
+            return typeof(T) == typeof(AndroidJavaObject) && method != "getLaunchIntentForPackage" ? (T)(object)new AndroidJavaObject(method) : default;
+        }
         public void Call(string method, params object[] args) => Call<object>(method, args);
-        public T GetStatic<T>(string field) { calls.Add(className + "." + field); return typeof(T) == typeof(string) ? (T)(object)field : default; }
+        public T GetStatic<T>(string field)
+        {
+            calls.Add(className + "." + field);
+            return typeof(T) == typeof(string) ? (T)(object)field : typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
+        }
         public T CallStatic<T>(string method, params object[] args) => Call<T>(method, args);
         public void Dispose() { }
     }

@@ -22,10 +22,22 @@ namespace Tests
         /// <summary>A first run: no saves, a seeded Random, boot to Home.</summary>
         protected Game()
         {
+            Environment.SetEnvironmentVariable("PLAYER_REMOTE_CONFIG", null);
+            Environment.SetEnvironmentVariable("PLAYER_LANGUAGE", null);
             if (Directory.Exists(data)) Directory.Delete(data, true);
             Directory.CreateDirectory(data);
             Engine.rethrow = true;
             Host.Boot(1);
+        }
+
+        protected static string DataFolder => data;
+
+        /// <summary>Serves these remote-config values from the next start on.</summary>
+        protected static void RemoteConfig(string json)
+        {
+            var file = Path.Combine(data, "remote.json");
+            File.WriteAllText(file, json);
+            Environment.SetEnvironmentVariable("PLAYER_REMOTE_CONFIG", file);
         }
 
         /// <summary>The program stops and starts again with the same saves.</summary>
