@@ -94,7 +94,7 @@ namespace Player
                 result = "";
             }
             else return "no active button named " + name;
-            Frames(2);
+            Frames(3);
             return result;
         }
 

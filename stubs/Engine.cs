@@ -172,7 +172,7 @@ namespace UnityEngine
         /// <summary>Broadcasts a message (OnApplicationPause, OnApplicationQuit) to every live behaviour.</summary>
         public static void Broadcast(string name, params object[] args)
         {
-            foreach (var mb in Behaviours().ToList()) if (!mb.destroyed && mb.awoken) Call(mb, name, args);
+            foreach (var mb in Behaviours().ToList()) if (!mb.destroyed && mb.awoken && mb.gameObject.activeInHierarchy) Call(mb, name, args);
         }
 
         // ---- the frame -------------------------------------------------------------------------
