@@ -110,14 +110,12 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public Material material = new Material();
-        public Material sharedMaterial { get => material; set => material = value; }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public Vector2 size = Vector2.one;
     }
 
@@ -146,14 +144,9 @@ namespace UnityEngine
             public float duration { get => system.duration; set => system.duration = value; }
             public MinMaxCurve startLifetime { get => system.startLifetime; set => system.startLifetime = value; }
             public MinMaxCurve startDelay { get => system.startDelay; set => system.startDelay = value; }
-            public MinMaxCurve startSize { get => system.startSize; set => system.startSize = value; }
-            public Color startColor { get => system.startColor; set => system.startColor = value; }
-            public bool loop { get => system.loop; set => system.loop = value; }
         }
         public float duration = 1f;
-        public MinMaxCurve startLifetime = 1f, startDelay = 0f, startSize = 1f;
-        public Color startColor = Color.white;
-        public bool loop;
+        public MinMaxCurve startLifetime = 1f, startDelay = 0f;
         [NonSerialized] public bool isPlaying = true;
         public MainModule main => new MainModule { system = this };
         public void Play() => isPlaying = true;
@@ -181,9 +174,8 @@ namespace UnityEngine
         public bool simulated = true;
         public float mass = 1, angularDrag, gravityScale = 1;
         public Vector2 velocity;
-        public float angularVelocity;
         public void AddForce(Vector2 force) => velocity += force / mass;
-        public void AddTorque(float torque) => angularVelocity += torque;
+        public void AddTorque(float torque) { }
     }
 
     public class Collider2D : Behaviour
@@ -230,11 +222,8 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
         public float characterSize = 1;
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
@@ -242,13 +231,6 @@ namespace UnityEngine
         public float planeDistance = 100f;
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public RenderMode renderMode;
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     /// <summary>An orthographic camera: converts between screen pixels and world units.</summary>
@@ -256,7 +238,6 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public bool orthographic = true;
-        public Color backgroundColor;
         public RenderTexture targetTexture;
         public static Camera main
         {
@@ -269,7 +250,6 @@ namespace UnityEngine
         }
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
-        public float aspect => (float)Screen.width / Screen.height;
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
         public Vector3 ScreenToWorldPoint(Vector3 s)
         {

@@ -57,15 +57,11 @@ namespace UnityEngine
         static void Set(string key, string v) { Values[key] = v; Save(); }
         public static void SetInt(string key, int v) => Set(key, v.ToString(CultureInfo.InvariantCulture));
         public static void SetFloat(string key, float v) => Set(key, v.ToString("R", CultureInfo.InvariantCulture));
-        public static void SetString(string key, string v) => Set(key, v);
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out var i) ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) =>
             Values.TryGetValue(key, out var v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -96,7 +92,6 @@ namespace UnityEngine
             Environment.GetEnvironmentVariable("PLAYER_ONLINE") == "0" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
         public static List<string> openedUrls = new List<string>();
         public static void OpenURL(string url) { openedUrls.Add(url); Console.WriteLine("[open url] " + url); }
-        public static void Quit() { }
     }
 
     public static class Screen
@@ -124,7 +119,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => b == 0 && held && !wasHeld;
         public static bool GetMouseButtonUp(int b) => b == 0 && !held && wasHeld;
         public static bool GetKeyDown(KeyCode k) => keyDown == k;
-        public static int touchCount => held ? 1 : 0;
         internal static void EndFrame() { wasHeld = held; keyDown = KeyCode.None; }
         internal static void Reset() { held = wasHeld = false; keyDown = KeyCode.None; mousePosition = Vector3.zero; }
     }
@@ -168,7 +162,6 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object o) => JsonSerializer.Serialize(o, o.GetType(), options);
     }
 
     public class AsyncOperation : YieldInstruction
@@ -198,7 +191,6 @@ namespace UnityEngine
             calls.Add(className + "." + field);
             return typeof(T) == typeof(string) ? (T)(object)field : typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
         }
-        public T CallStatic<T>(string method, params object[] args) => Call<T>(method, args);
         public void Dispose() { }
     }
 

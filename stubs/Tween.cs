@@ -30,7 +30,7 @@ namespace DG.Tweening
         internal int loops = 1, doneLoops;
         internal LoopType loopType;
         internal Ease ease = DOTween.defaultEaseType;
-        internal TweenCallback onStart, onPlay, onComplete, onStepComplete, onUpdate, onKill;
+        internal TweenCallback onStart, onPlay, onComplete, onStepComplete;
         internal bool started, played, killed, completed, inSequence;
 
         internal float Span => delay + (loops < 0 ? float.PositiveInfinity : duration * Math.Max(loops, 1));
@@ -64,7 +64,6 @@ namespace DG.Tweening
             for (; doneLoops < k; doneLoops++) { Apply(1, doneLoops); Restarted(); Safe(onStepComplete); }
             float p = (t - k * duration) / duration;
             Apply(this is Sequence ? p : Eases.Get(ease, p), k);
-            Safe(onUpdate);
             return false;
         }
 
@@ -90,13 +89,9 @@ namespace DG.Tweening
             if (killed || completed) return;
             if (complete) { StepTo(float.MaxValue / 4); return; }
             killed = true;
-            Safe(onKill);
         }
 
         public bool IsActive() => !killed && !completed;
-        public bool IsPlaying() => IsActive();
-        public bool IsComplete() => completed;
-        public float Duration() => duration;
         public CustomYieldInstruction WaitForCompletion() => new WaitUntil(() => killed || completed);
     }
 
@@ -135,18 +130,6 @@ namespace DG.Tweening
         public Sequence AppendCallback(TweenCallback cb)
         {
             items.Add(new Item { at = duration, callback = cb });
-            return this;
-        }
-
-        public Sequence AppendInterval(float interval) { duration += interval; return this; }
-
-        public Sequence Join(Tween t)
-        {
-            if (t == null) return this;
-            t.inSequence = true;
-            float at = items.Count > 0 ? items[items.Count - 1].at : 0;
-            items.Add(new Item { at = at, tween = t });
-            duration = Math.Max(duration, at + t.Span);
             return this;
         }
 
@@ -280,14 +263,10 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
-        public static T SetUpdate<T>(this T t, bool independent) where T : Tween => t;
         public static T OnStart<T>(this T t, TweenCallback cb) where T : Tween { t.onStart = cb; return t; }
         public static T OnPlay<T>(this T t, TweenCallback cb) where T : Tween { t.onPlay = cb; return t; }
         public static T OnComplete<T>(this T t, TweenCallback cb) where T : Tween { t.onComplete = cb; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback cb) where T : Tween { t.onStepComplete = cb; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback cb) where T : Tween { t.onUpdate = cb; return t; }
-        public static T OnKill<T>(this T t, TweenCallback cb) where T : Tween { t.onKill = cb; return t; }
         public static T Play<T>(this T t) where T : Tween => t;
     }
 
@@ -374,8 +353,6 @@ namespace DG.Tweening
         public static Tweener DOBlendableColor(this Material m, Color end, float d) => m.DOColor(end, d);
         public static Tweener DOFade(this Material m, float a, float d) => MakeColor(m, () => m.color, c => m.color = c, c => new Color(c.r, c.g, c.b, a), d);
         public static Tweener DOFade(this TextMesh m, float a, float d) => MakeColor(m, () => m.color, c => m.color = c, c => new Color(c.r, c.g, c.b, a), d);
-        public static Tweener DOFade(this CanvasGroup g, float a, float d) =>
-            MakeColor(g, () => new Color(1, 1, 1, g.alpha), c => g.alpha = c.a, c => new Color(1, 1, 1, a), d);
 
     }
 
@@ -384,8 +361,5 @@ namespace DG.Tweening
     {
         public bool isPlayingAnimation;
         public void DOPlay() => isPlayingAnimation = true;
-        public void DORestart() => isPlayingAnimation = true;
-        public void DOPause() => isPlayingAnimation = false;
-        public void DOKill() => isPlayingAnimation = false;
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> listeners;
         public void AddListener(UnityAction a) => (listeners ??= new List<UnityAction>()).Add(a);
-        public void RemoveListener(UnityAction a) => listeners?.Remove(a);
         public void RemoveAllListeners() => listeners?.Clear();
         public void Invoke()
         {
@@ -68,14 +67,11 @@ namespace UnityEngine.UI
     {
         public Sprite sprite;
         public float fillAmount = 1f;
-        public bool preserveAspect;
-        public void SetNativeSize() { }
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Selectable : Behaviour
@@ -135,7 +131,6 @@ namespace TMPro
     public class TMP_Text : UnityEngine.UI.Graphic
     {
         public string text = "";
-        public float fontSize = 36;
         public void SetText(string t) => text = t;
     }
     public class TextMeshPro : TMP_Text
