@@ -35,6 +35,14 @@ namespace Player
             return go;
         }
 
+        /// <summary>A sprite object with one script on it.</summary>
+        static GameObject SpriteObj<T>(string name) where T : Component
+        {
+            var go = SpriteObj(name);
+            go.AddComponent<T>();
+            return go;
+        }
+
         static GameObject Particle(string name)
         {
             var go = Obj(name);
@@ -196,24 +204,14 @@ namespace Player
                 });
             }
             Prefab("Prefabs/Counter", () => Comp<Counter>("Counter").gameObject);
-            Prefab("Prefabs/CellMold", () =>
-            {
-                var mold = SpriteObj("CellMold");
-                mold.AddComponent<CellMold>();
-                return mold;
-            });
+            Prefab("Prefabs/CellMold", () => SpriteObj<CellMold>("CellMold"));
             Prefab("Prefabs/RowColCounter", () =>
             {
                 var counter = Comp<RowColCounter>("RowColCounter");
                 counter.gameObject.AddComponent<Animation>();
                 return counter.gameObject;
             });
-            Prefab("Prefabs/LightLine", () =>
-            {
-                var line = SpriteObj("LightLine");
-                line.AddComponent<LightLineManager>();
-                return line;
-            });
+            Prefab("Prefabs/LightLine", () => SpriteObj<LightLineManager>("LightLine"));
             Prefab("Prefabs/Shape", () =>
             {
                 var shape = Obj("Shape");
@@ -225,12 +223,7 @@ namespace Player
                 return shape;
             });
             Prefab("Prefabs/FlyingTextTutorial", () => Obj("FlyingTextTutorial").AddComponent<TextMesh>().gameObject);
-            Prefab("Prefabs/Button_GotIt", () =>
-            {
-                var button = SpriteObj("Button_GotIt");
-                button.AddComponent<ButtonTutorial>();
-                return button;
-            });
+            Prefab("Prefabs/Button_GotIt", () => SpriteObj<ButtonTutorial>("Button_GotIt"));
             foreach (var name in new[] { "TutorialOverlay", "TutorialOverlay1" })
                 Prefab("Prefabs/" + name, () =>
                 {
@@ -244,12 +237,7 @@ namespace Player
                 Prefab("Prefabs/" + name, () => Particle(name));
             foreach (var name in new[] { "LightHat", "LightHat_day_mode", "prefab_light_effect" })
                 Prefab("Prefabs/" + name, () => SpriteObj(name));
-            Prefab("Prefabs/hint_rotate_object", () =>
-            {
-                var go = SpriteObj("hint_rotate_object");
-                go.AddComponent<HintRotate>();
-                return go;
-            });
+            Prefab("Prefabs/hint_rotate_object", () => SpriteObj<HintRotate>("hint_rotate_object"));
             Prefab("Prefab/Hand", () =>
             {
                 var hand = Obj("Hand");

@@ -264,8 +264,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine(Coroutine c) { if (c != null) { c.done = true; coroutines.Remove(c); } }
-
         static void Advance(Coroutine c)
         {
             bool more;

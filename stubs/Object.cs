@@ -28,7 +28,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object b ? this == b : (o == null && destroyed);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name;
-        public int GetInstanceID() => base.GetHashCode();
 
         public static void Destroy(Object obj, float t = 0f) => Engine.ScheduleDestroy(obj, t);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);

@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => frameDuration;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale = 1f;

@@ -111,11 +111,6 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
         public List<Entry> triggers = new List<Entry>();
-        /// <summary>Raises every entry of a kind, as the pointer would.</summary>
-        public void Raise(EventTriggerType type)
-        {
-            foreach (var e in triggers.Where(e => e.eventID == type).ToList()) e.callback.Invoke(new PointerEventData());
-        }
     }
 
     public class EventSystem : Behaviour
