@@ -7,9 +7,9 @@ using UnityEngine;
 
 /// <summary>
 /// The main game's board: the grid of cell molds that DynamicGrid builds, the three blocks waiting
-/// in their slots, and the rules that Board follows for the tutorial board. A block is dragged onto
-/// free cells; every row and column whose placed numbers sum to exactly 10 clears and scores. A
-/// placement that clears continues the combo streak, one that clears nothing ends it.
+/// in their slots, and the game's rules. A block is dragged onto free cells; every row and column
+/// whose placed numbers sum to exactly 10 clears and scores. Each clearing pass of one drop adds to
+/// its combo streak, as a clear can bring a crossing line to 10.
 /// </summary>
 public class BoardLogic : MonoBehaviour
 {
@@ -46,7 +46,6 @@ public class BoardLogic : MonoBehaviour
     private GameObject draggedBlock;
     private Vector2 pressPosition;
     private bool isMoved;
-    private int comboStreak;
     private float time;
     private List<GameObject> listHintRotate = new List<GameObject>();
     private Color colorShadow = new Color(0.5f, 0.5f, 0.5f, 0.6f);
@@ -102,7 +101,6 @@ public class BoardLogic : MonoBehaviour
             Destroy(block);
         }
         CurrentBlocks.Clear();
-        comboStreak = 0;
         draggingMode = false;
         ClearPreview();
         ContinueGameAfterGameover();
@@ -436,18 +434,21 @@ public class BoardLogic : MonoBehaviour
 
     /// <summary>
     /// Clears every line at 10, again while new lines complete, then pays the bonuses and shows
-    /// their notification as Board.CanClearRowCol decides them.
+    /// their notification: the streak counts the clearing passes, and a pass of two or more lines
+    /// makes the drop multi-line.
     /// </summary>
     IEnumerator CheckClearRowCol()
     {
         DisableTouch();
         // Lets the placed cells land in their molds first.
         yield return new WaitForSeconds(0.1f);
+        int comboStreak = 0;
         int numOfLine = 0;
         List<int> rows = GetRowsCanClear();
         List<int> columns = GetColumnsCanClear();
         while (rows.Count + columns.Count > 0)
         {
+            comboStreak++;
             numOfLine += rows.Count + columns.Count;
             float timeToWait = ClearLines(rows, columns);
             yield return new WaitForSeconds(timeToWait);
@@ -457,7 +458,6 @@ public class BoardLogic : MonoBehaviour
 
         if (numOfLine == 0)
         {
-            comboStreak = 0;
             GameLogicController.instance.UpdateBestScore();
             if (GameLogicController.instance.canCallEffect1000Score)
             {
@@ -470,8 +470,8 @@ public class BoardLogic : MonoBehaviour
             yield break;
         }
 
-        comboStreak++;
-        bool isMultipleLine = numOfLine > 1;
+        // More lines than passes: some pass cleared two or more lines at once.
+        bool isMultipleLine = numOfLine > comboStreak;
         bool isCleared = CheckBoardCleared();
         string notifyMultiLine = string.Empty;
         if (isMultipleLine)
@@ -569,7 +569,7 @@ public class BoardLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// The sum 1 + 2 + ... + i, which Board names Factorial.
+    /// The sum 1 + 2 + ... + i, by which a bonus grows with its streak or its lines.
     /// </summary>
     int SumTo(int i)
     {
@@ -581,9 +581,17 @@ public class BoardLogic : MonoBehaviour
         return GridTransforms.Cast<Transform>().All(cell => cell.childCount == 0);
     }
 
+    /// <summary>
+    /// Full when no empty cell lies in a row or column summing under 10, so that no one-cell block
+    /// can complete a line.
+    /// </summary>
     bool CheckBoardFull()
     {
-        return GridTransforms.Cast<Transform>().All(cell => cell.childCount > 0);
+        for (int i = 0; i < (int)_gridSize.x; i++)
+            for (int j = 0; j < (int)_gridSize.y; j++)
+                if (GridTransforms[i, j].childCount == 0 && (GetRowValue(i) < 10 || GetColumnValue(j) < 10))
+                    return false;
+        return true;
     }
 
     #endregion
@@ -652,7 +660,7 @@ public class BoardLogic : MonoBehaviour
 
     /// <summary>
     /// The values that would bring a partly filled line summing 4 to 9 to exactly 10, rows first,
-    /// as Board.FindListValue gives them.
+    /// each once.
     /// </summary>
     List<int> FindListValue()
     {
@@ -805,6 +813,8 @@ public class BoardLogic : MonoBehaviour
         DisableTouch();
         CanvasMainGame.instance.DisableButtonInteraction();
         GameLogicController.instance.gameover++;
+        // Not being played, the lost board is never saved again; a continue plays it on.
+        GameLogicController.instance.isPlaying = false;
         GameLogicController.instance.UpdateBestScore();
         ScoreManager.SaveBestScore(GameLogicController.instance.score);
         // The save is cleared at game over so the next launch starts fresh.
@@ -817,8 +827,8 @@ public class BoardLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// Greys the board, then opens the panel Board.GameOverEffect would: the hat offer while hats
-    /// are left, the video offer while a reward video is loaded, else the final panel.
+    /// Greys the board, then opens a panel: on a board that is not full, the hat offer while hats
+    /// are left and the video offer while a reward video is loaded; else the final panel.
     /// </summary>
     IEnumerator GameOverEffect(bool isFullOfBoard)
     {
@@ -861,6 +871,7 @@ public class BoardLogic : MonoBehaviour
             cell.GetComponent<SpriteRenderer>().DOBlendableColor(Color.white, 0.1f);
         }
         CanvasMainGame.instance.EnableButtonInteraction();
+        GameLogicController.instance.isPlaying = true;
         EnableTouch();
     }
 

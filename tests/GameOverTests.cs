@@ -32,6 +32,7 @@ namespace Tests
             Assert.Equal(2, MagicHatManager.instance.GetNumOfMagicHat());
             Assert.Contains(BoardLogic.instance.CurrentBlocks, b => b.transform.childCount == 1);
             Assert.True(GameLogicController.instance.isEnableTouch);
+            Assert.True(GameLogicController.instance.isPlaying);
             Place(BoardLogic.instance.CurrentBlocks.First(b => b.transform.childCount == 1).GetComponent<BlockBehavior>().index, 5, 5);
             Host.Wait(0.5f);
             Assert.NotEqual(-1, Cell(5, 5));
@@ -52,6 +53,37 @@ namespace Tests
             Assert.Contains(BoardLogic.instance.CurrentBlocks, b => b.transform.childCount == 1);
             Assert.Equal(0, MagicHatManager.instance.GetNumOfMagicHat());
             Assert.True(GameLogicController.instance.isEnableTouch);
+        }
+
+        [Fact]
+        public void AGameLeftFromTheAskPanelIsNotResumed()
+        {
+            PlayAlmostFull(40, (0, 0), (5, 5));
+            Place(0, 0, 0);
+            Host.Wait(1.5f);
+            Assert.True(CanvasGameoverAsk.instance);
+            Tap("ButtonPause");
+            Tap("ButtonHome");
+            Tap("ButtonPlay");
+            Host.Wait(0.5f);
+            Assert.Equal(0, GameLogicController.instance.score);
+            Assert.Equal(-1, Cell(3, 3));
+        }
+
+        [Fact]
+        public void ABoardWhoseFreeCellsLieOnlyInLinesOverTenIsFullAndOffersNoContinue()
+        {
+            // Row 0 and column 0 sum 11, so no one-cell block can help at (0, 0).
+            var values = new Dictionary<(int, int), int> { [(0, 1)] = 6, [(0, 2)] = 5, [(1, 0)] = 6, [(2, 0)] = 5 };
+            var cells = new List<(int, int, int)>();
+            for (int r = 0; r < 6; r++)
+                for (int c = 0; c < 6; c++)
+                    if (r + c > 0 && r + c < 10) cells.Add((r, c, values.GetValueOrDefault((r, c))));
+            Play(false, 40, cells.ToArray(), (0, new[] { 1 }), (1, new[] { 1, 1 }), (1, new[] { 1, 1 }));
+            Place(0, 5, 5);
+            Host.Wait(1.5f);
+            Assert.False(CanvasGameoverAsk.instance);
+            Assert.True(CanvasGameover.instance);
         }
 
         [Fact]

@@ -85,16 +85,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ConsecutiveClearsMakeAComboStreak()
+        public void AClearThatBringsACrossingLineToTenMakesAComboStreakWithinTheDrop()
         {
-            Play(false, 0, new[] { (0, 0, 6), (5, 0, 5), (3, 3, 1) }, (0, new[] { 4 }), (0, new[] { 5 }), (0, new[] { 6 }));
-            Place(0, 0, 1);
+            Play(false, 0, new[] { (0, 0, 3), (0, 1, 4), (0, 2, 6), (1, 0, 5), (3, 3, 4), (5, 5, 1) }, (0, new[] { 2 }), (0, new[] { 6 }), (0, new[] { 5 }));
+            Place(0, 2, 0);
+            Host.Wait(4f);
+            // Column 0 clears three cells; row 0, down from 13 to 10, then clears two: a streak of
+            // two passes pays bonusScore * (1 + 2).
+            Assert.Equal(5 * TenxConst.scorePerCell + TenxConst.bonusScore * 3, GameLogicController.instance.score);
+            Assert.Equal("2 Combo streak +30", NotificationBoardManager.instance.textMessage.text);
             Host.Wait(3f);
-            Assert.Equal(2 * TenxConst.scorePerCell, GameLogicController.instance.score);
-            Place(1, 5, 1);
+            // The next drop starts a new streak: one line pays only its cells.
+            Place(1, 3, 4);
             Host.Wait(3f);
-            // The second clear in a row pays the streak: bonusScore * (1 + 2).
-            Assert.Equal(4 * TenxConst.scorePerCell + TenxConst.bonusScore * 3, GameLogicController.instance.score);
+            Assert.Equal(7 * TenxConst.scorePerCell + TenxConst.bonusScore * 3, GameLogicController.instance.score);
         }
 
         [Fact]
