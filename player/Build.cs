@@ -91,6 +91,9 @@ namespace Player
                         ?? Button(m.Name, content);
                     button.name = m.Name;
                     button.onClick.AddPersistentListener(c, m.Name);
+                    // The sound and vibration buttons toggle, then show the one that matches the state.
+                    var refresh = m.Name.StartsWith("ButtonSound") ? "InitButtonSound" : m.Name.StartsWith("ButtonVibrate") ? "InitButtonVibrate" : null;
+                    if (refresh != null && type.GetMethod(refresh) != null) button.onClick.AddPersistentListener(c, refresh);
                 }
             }
             return c;

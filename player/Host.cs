@@ -144,7 +144,11 @@ namespace Player
             }
             var buttons = live.Select(g => g.GetComponent<Button>()).Where(b => b != null)
                 .Select(b => b.name + (b.image != null && b.image.sprite != null && b.image.sprite.name != b.name ? "[" + b.image.sprite.name + "]" : "") + (b.interactable ? "" : "(off)"));
-            sb.AppendLine("buttons: " + string.Join(" ", buttons));
+            var tutorialButtons = live.Where(g => g.GetComponent<ButtonTutorial>() != null).Select(g => g.name.Replace("(Clone)", ""));
+            sb.AppendLine("buttons: " + string.Join(" ", buttons.Concat(tutorialButtons)));
+            // The guide hand and the rotate hints, where they are.
+            foreach (var g in live.Where(g => g.name == "Hand(Clone)" || g.GetComponent<HintRotate>() != null))
+                sb.AppendLine((g.GetComponent<HintRotate>() != null ? "rotate hint" : "hand") + " at " + P(g.transform.position));
             if (BoardLogic.instance) ShowBoard(sb, BoardLogic.instance);
             if (Board.instance && Board.instance.cellsMold != null) ShowTutorialBoard(sb, Board.instance);
             return sb.ToString().TrimEnd();

@@ -179,7 +179,14 @@ namespace Player
                 tutorial2.buttonMagicHat = Obj("buttonMagicHat", tutorial.transform, 2.6f, 5.2f);
             }
             Fill(tutorial);
-            if (tutorial is CanvasTutorial2 panel) Wire(panel.buttonOk2, panel, "ButtonOk");
+            if (tutorial is CanvasTutorial2 panel)
+            {
+                Wire(panel.buttonOk2, panel, "ButtonOk");
+                // Opened from the main game the layout holds only buttonOk2, else Back and Ok.
+                panel.buttonOk2.gameObject.SetActive(fromMainGame);
+                panel.buttonBack.gameObject.SetActive(!fromMainGame);
+                panel.buttonOk.gameObject.SetActive(!fromMainGame);
+            }
         }
 
         // ---- Prefabs ---------------------------------------------------------------------------
@@ -249,10 +256,15 @@ namespace Player
             Prefab("Prefab/Canvas/CanvasMoregames", () => Canvas<CanvasMoregames>("CanvasMoregames").gameObject);
             Prefab("Prefab/Canvas/CanvasPause", () =>
             {
-                // Hidden until ButtonPause shows it.
-                var pause = Canvas<CanvasPause>("CanvasPause");
-                pause.panelBgr.SetActive(false);
-                return pause.gameObject;
+                // The canvas is its own overlay (panelBgr): hiding the panel leaves it inactive
+                // until ButtonPause shows it again.
+                var pause = Obj("CanvasPause");
+                pause.AddComponent<Canvas>();
+                pause.AddComponent<Image>();
+                var panel = pause.AddComponent<CanvasPause>();
+                panel.panelBgr = pause;
+                panel.panelMain = Obj("panelMain", pause.transform);
+                return Fill(panel).gameObject;
             });
             Prefab("Prefab/Canvas/CanvasGameoverAsk", () => Canvas<CanvasGameoverAsk>("CanvasGameoverAsk").gameObject);
             Prefab("Prefab/Canvas/CanvasGameOverAds", () => Canvas<CanvasGameoverAds>("CanvasGameOverAds").gameObject);

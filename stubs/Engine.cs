@@ -53,6 +53,8 @@ namespace UnityEngine
         static int loading;
         static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
         static GameObject pressed;
+        /// <summary>What the device does on its own (a full-screen ad): one step a frame.</summary>
+        internal static Queue<Action> deviceSteps = new Queue<Action>();
 
         /// <summary>The host's scenes: a builder a scene name.</summary>
         public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
@@ -62,7 +64,7 @@ namespace UnityEngine
         /// <summary>Forgets every object and timer, for a fresh start (tests).</summary>
         public static void Reset()
         {
-            liveObjects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingAwake.Clear();
+            liveObjects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); pendingAwake.Clear(); deviceSteps.Clear();
             DOTween.KillAll();
             assetMode = 0; loading = 0; pressed = null; sceneToLoad = null; activeScene = "";
             Resources.ClearCache();
@@ -206,6 +208,7 @@ namespace UnityEngine
         {
             mainThread.RunPending();
             Time.Advance();
+            if (deviceSteps.Count > 0) deviceSteps.Dequeue()();
             foreach (var mb in Behaviours().ToList())
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; Call(mb, "Start"); }
             Mouse();

@@ -4,8 +4,8 @@
 // - Firebase.RemoteConfig: serves the defaults it is given, overlaid by an optional local JSON file
 //   (setting PLAYER_REMOTE_CONFIG) that plays the server.
 // - GoogleMobileAds.Api: requests load at once; a reward video raises its opening, rewarded and
-//   closed events with the app pause and resume a full-screen ad causes; interstitials and banners
-//   record that they showed.
+//   closed events with the app pause and resume a full-screen ad causes, over the next frames;
+//   interstitials and banners record that they showed.
 // - GooglePlayGames and UnityEngine.Social: sign-in fails; scores and the leaderboard UI are recorded.
 // - VibrationManager (a device) and NativeShare (the share sheet): record and print.
 using System;
@@ -164,19 +164,24 @@ namespace GoogleMobileAds.Api
         public static void Reset() => Instance = new RewardBasedVideoAd();
         public void LoadAd(AdRequest request, string unitId) => Loaded();
 
-        /// <summary>The full-screen video plays to its end: the app pauses, the reward is paid, the app resumes.</summary>
+        /// <summary>
+        /// The full-screen video plays to its end over the next frames: it opens and the app
+        /// pauses, the reward is paid, it closes, the app resumes.
+        /// </summary>
         public void Show()
         {
             if (!loaded) return;
             loaded = false;
             shown++;
             Console.WriteLine("[ads] reward video shown");
-            Opening();
-            Engine.Broadcast("OnApplicationPause", true);
-            OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward());
-            Closed();
-            Engine.Broadcast("OnApplicationPause", false);
+            foreach (Action step in new Action[]
+                     {
+                         () => { Opening(); Engine.Broadcast("OnApplicationPause", true); },
+                         () => { OnAdStarted?.Invoke(this, EventArgs.Empty); OnAdRewarded?.Invoke(this, new Reward()); },
+                         Closed,
+                         () => Engine.Broadcast("OnApplicationPause", false)
+                     })
+                Engine.deviceSteps.Enqueue(step);
         }
     }
 }

@@ -56,6 +56,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBackKeyAtTheAskPanelDoesNotResumeThePausePanelClosedBefore()
+        {
+            PlayAlmostFull(40, (0, 0), (5, 5));
+            Tap("ButtonPause");
+            Tap("ButtonResume");
+            Host.Wait(0.5f);
+            Place(0, 0, 0);
+            Host.Wait(1.5f);
+            Assert.True(CanvasGameoverAsk.instance);
+            Host.Execute("key escape");
+            Host.Wait(0.5f);
+            Assert.False(GameLogicController.instance.isEnableTouch);
+        }
+
+        [Fact]
         public void AGameLeftFromTheAskPanelIsNotResumed()
         {
             PlayAlmostFull(40, (0, 0), (5, 5));

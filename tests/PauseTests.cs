@@ -94,14 +94,20 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRewardVideoGivesHats()
+        public void TheRewardVideoGivesHatsAndOnlyAReturnToTheAppGetsAnInterstitial()
         {
+            RemoteConfig("{\"Tenx_InterstitialSplashAdsPercent\": 100}");
+            Restart();
             PlayAndPause();
             int hats = MagicHatManager.instance.GetNumOfMagicHat();
             Tap("ButtonRewardAds");
             Host.Wait(0.5f);
             Assert.InRange(MagicHatManager.instance.GetNumOfMagicHat(), hats + 1, hats + 3);
             Assert.Equal(MagicHatManager.instance.GetNumOfMagicHat().ToString(), CanvasMainGame.instance.txtMagicHatQuantity.text);
+            Assert.Equal(0, GoogleMobileAds.Api.InterstitialAd.shownTotal);
+            Host.Execute("pause");
+            Host.Execute("resume");
+            Assert.Equal(1, GoogleMobileAds.Api.InterstitialAd.shownTotal);
         }
     }
 }
