@@ -22,12 +22,10 @@ namespace UnityEngine
     public enum TextureFormat { RGB24, RGBA32, ARGB32 }
     public enum RenderTextureFormat { ARGB32, Default }
     public enum RenderTextureReadWrite { Default, Linear, sRGB }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         public int width, height;
-        public FilterMode filterMode;
     }
 
     /// <summary>An image of plain pixels; ReadPixels takes the (blank) screen, EncodeToPNG writes a real PNG.</summary>
@@ -123,7 +121,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public bool isCustomRangeActive;
-        public int frontSortingOrder, backSortingOrder;
+        public int frontSortingOrder;
     }
 
     public class ParticleSystemRenderer : Renderer { }
@@ -135,7 +133,7 @@ namespace UnityEngine
         public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
     }
 
-    /// <summary>Particles are not simulated: the system holds its timings and whether it plays.</summary>
+    /// <summary>Particles are not simulated: the system holds its timings.</summary>
     public class ParticleSystem : Component
     {
         public struct MainModule
@@ -147,11 +145,7 @@ namespace UnityEngine
         }
         public float duration = 1f;
         public MinMaxCurve startLifetime = 1f, startDelay = 0f;
-        [NonSerialized] public bool isPlaying = true;
         public MainModule main => new MainModule { system = this };
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Clear() { }
     }
 
     public enum PlayMode { StopSameLayer, StopAll }
@@ -163,10 +157,7 @@ namespace UnityEngine
         [NonSerialized] string playing;
         [NonSerialized] float until;
         public bool Play(string clip, PlayMode mode = PlayMode.StopSameLayer) { playing = clip; until = Time.time + clipLength; return true; }
-        public bool Play() => Play("default");
         public bool IsPlaying(string clip) => playing == clip && Time.time < until;
-        public bool isPlaying => playing != null && Time.time < until;
-        public void Stop() => playing = null;
     }
 
     public class Rigidbody2D : Component
@@ -215,7 +206,6 @@ namespace UnityEngine
             until = Time.time + (clip != null ? clip.length : 0f);
             Debug.Log("[sound] " + (clip != null ? clip.name : "clip"));
         }
-        public void Stop() => until = 0;
     }
 
     public class TextMesh : Component

@@ -28,12 +28,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
     public class Coroutine : YieldInstruction
     {
         internal IEnumerator routine;
@@ -159,13 +153,6 @@ namespace UnityEngine
             var list = pendingAwake.ToList();
             pendingAwake.Clear();
             foreach (var mb in list) if (mb.gameObject.activeInHierarchy) Awake(mb);
-        }
-
-        /// <summary>Builds a prefab: objects made inside are assets, out of the scene.</summary>
-        public static GameObject BuildAsset(Func<GameObject> build)
-        {
-            assetMode++;
-            try { return build(); } finally { assetMode--; }
         }
 
         static IEnumerable<MonoBehaviour> Behaviours() =>

@@ -11,7 +11,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data;
-        public string text => data == null ? null : System.Text.Encoding.UTF8.GetString(data);
     }
 
     public class DownloadHandlerTexture : DownloadHandler
@@ -26,7 +25,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public string url;
         public int timeout;
@@ -36,7 +35,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler = new DownloadHandler();
 
         public UnityWebRequest(string url) { this.url = url; }
-        public static UnityWebRequest Get(string url) => new UnityWebRequest(url);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -67,8 +65,6 @@ namespace UnityEngine.Networking
             else Task.Run(fetch);
             return op;
         }
-
-        public void Dispose() { }
     }
 
     public static class UnityWebRequestTexture

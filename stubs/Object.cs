@@ -200,7 +200,6 @@ namespace UnityEngine
             for (var t = this; t != null; t = t.parentValue) if (t == p) return true;
             return false;
         }
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
         public void SetSiblingIndex(int i)
         {
             if (parentValue == null) return;

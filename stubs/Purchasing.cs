@@ -1,12 +1,8 @@
 // Stand-in for billing (UnityEngine.Purchasing, Unity IAP). It initialises with the products it
-// is given and their price strings; every purchase answers unpaid (OnPurchaseFailed). Only a
-// test's own call (PaidAnswerForTests) makes it answer paid.
+// is given and their price strings; every purchase answers unpaid (OnPurchaseFailed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
-
-[assembly: InternalsVisibleTo("Tests")]
 
 namespace UnityEngine.Purchasing
 {
@@ -86,11 +82,8 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        /// <summary>Purchases answer paid only after a test's own call.</summary>
-        internal static bool answerPaid;
-        internal static void PaidAnswerForTests(bool paid) => answerPaid = paid;
         public static List<string> attempts = new List<string>();
-        internal static void Reset() { attempts.Clear(); answerPaid = false; }
+        internal static void Reset() => attempts.Clear();
 
         class Store : IStoreController, IExtensionProvider
         {
@@ -99,9 +92,8 @@ namespace UnityEngine.Purchasing
             public void InitiatePurchase(Product product)
             {
                 attempts.Add(product.definition.id);
-                Console.WriteLine("[billing] purchase of " + product.definition.id + (answerPaid ? ": paid" : ": not paid"));
-                if (answerPaid) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-                else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                Console.WriteLine("[billing] purchase of " + product.definition.id + ": not paid");
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
             }
             public T GetExtension<T>() where T : class => null;
         }

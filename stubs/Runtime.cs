@@ -34,7 +34,6 @@ namespace UnityEngine
         /// <summary>Where the scripts' log goes; the host keeps it quiet unless asked.</summary>
         public static Action<string> sink = s => { };
         public static void Log(object message) => sink(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => sink("warning: " + message);
         public static void LogError(object message) => Console.Error.WriteLine("error: " + message);
     }
 
@@ -174,7 +173,7 @@ namespace UnityEngine
     /// Android's Java bridge: records each call. Objects asked for (the activity, its package
     /// manager) stand in empty; no other app is installed, so a launch intent is null.
     /// </summary>
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public static List<string> calls = new List<string>();
         protected readonly string className;
@@ -190,7 +189,6 @@ namespace UnityEngine
             calls.Add(className + "." + field);
             return typeof(T) == typeof(string) ? (T)(object)field : typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(field) : default;
         }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

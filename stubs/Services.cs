@@ -189,7 +189,6 @@ namespace GoogleMobileAds.Api
 namespace UnityEngine.SocialPlatforms
 {
     public enum UserScope { Global, FriendsOnly }
-    public enum TimeScope { Today, Week, AllTime }
     public struct Range { public int from, count; }
 
     public interface IScore

@@ -31,7 +31,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> listeners;
         public void AddListener(UnityAction a) => (listeners ??= new List<UnityAction>()).Add(a);
-        public void RemoveAllListeners() => listeners?.Clear();
         public void Invoke()
         {
             InvokePersistent();
@@ -44,12 +43,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction<T>> listeners;
         public void AddListener(UnityAction<T> a) => (listeners ??= new List<UnityAction<T>>()).Add(a);
-        public void RemoveAllListeners() => listeners?.Clear();
-        public void Invoke(T arg)
-        {
-            InvokePersistent();
-            foreach (var l in (listeners ?? new List<UnityAction<T>>()).ToList()) l(arg);
-        }
     }
 }
 
@@ -66,7 +59,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Text : Graphic
@@ -97,7 +89,6 @@ namespace UnityEngine.UI
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData { }
-    public class PointerEventData : BaseEventData { public Vector2 position; }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, Select }
 

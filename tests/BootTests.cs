@@ -11,9 +11,9 @@ namespace Tests
         {
             Assert.Equal("Home", Engine.activeScene);
             Assert.True(CanvasHome.instance);
-            // CanvasHome.Start ran: no best score yet, the gift is ready.
+            // CanvasHome.Start ran: no best score yet, the gift is ready without a video.
             Assert.False(CanvasHome.instance.bestScore.enabled);
-            Assert.Equal(CanvasHome.instance.sprActive, CanvasHome.instance.btnGift.image.sprite);
+            Assert.False(CanvasHome.instance.panelVideo.activeSelf);
             // The managers of the boot scene are kept.
             Assert.True(AudioManager.instance && AdsManager.instance && Purchaser.instance && LocalizationManager.instance.GetIsReady());
         }

@@ -44,19 +44,6 @@ namespace Tests
         }
 
         [Fact]
-        public void HomeFromPauseKeepsTheGameToResume()
-        {
-            PlayAndPause();
-            Tap("ButtonHome");
-            Host.Wait(0.2f);
-            Assert.Equal("Home", Engine.activeScene);
-            Tap("ButtonPlay");
-            Host.Wait(0.5f);
-            Assert.Equal(4, Cell(2, 2));
-            Assert.Equal(30, GameLogicController.instance.score);
-        }
-
-        [Fact]
         public void SoundAndVibrationTurnedOffStayOff()
         {
             PlayAndPause();

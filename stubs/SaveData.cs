@@ -1,3 +1,4 @@
+// Stand-in for a community save script that engine projects copy in: keyed save files (SaveData).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
