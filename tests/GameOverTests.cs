@@ -8,13 +8,15 @@ namespace Tests
 {
     public class GameOverTests : Game
     {
-        /// <summary>A board of zeros with the given cells left free; the first slot holds one cell, the others two.</summary>
-        static void PlayAlmostFull(int score, params (int r, int c)[] free)
+        static void PlayAlmostFull(int score, params (int r, int c)[] free) => PlayAlmostFull(score, new Dictionary<(int, int), int>(), free);
+
+        /// <summary>A board of zeros but the given values, with the given cells left free; the first slot holds one cell, the others two.</summary>
+        static void PlayAlmostFull(int score, Dictionary<(int, int), int> values, params (int r, int c)[] free)
         {
             var cells = new List<(int, int, int)>();
             for (int r = 0; r < 6; r++)
                 for (int c = 0; c < 6; c++)
-                    if (!free.Contains((r, c))) cells.Add((r, c, 0));
+                    if (!free.Contains((r, c))) cells.Add((r, c, values.GetValueOrDefault((r, c))));
             Play(false, score, cells.ToArray(), (0, new[] { 1 }), (1, new[] { 1, 1 }), (1, new[] { 1, 1 }));
         }
 
@@ -89,12 +91,7 @@ namespace Tests
         public void ABoardWhoseFreeCellsLieOnlyInLinesOverTenIsFullAndOffersNoContinue()
         {
             // Row 0 and column 0 sum 11, so no one-cell block can help at (0, 0).
-            var values = new Dictionary<(int, int), int> { [(0, 1)] = 6, [(0, 2)] = 5, [(1, 0)] = 6, [(2, 0)] = 5 };
-            var cells = new List<(int, int, int)>();
-            for (int r = 0; r < 6; r++)
-                for (int c = 0; c < 6; c++)
-                    if (r + c > 0 && r + c < 10) cells.Add((r, c, values.GetValueOrDefault((r, c))));
-            Play(false, 40, cells.ToArray(), (0, new[] { 1 }), (1, new[] { 1, 1 }), (1, new[] { 1, 1 }));
+            PlayAlmostFull(40, new Dictionary<(int, int), int> { [(0, 1)] = 6, [(0, 2)] = 5, [(1, 0)] = 6, [(2, 0)] = 5 }, (0, 0), (5, 5));
             Place(0, 5, 5);
             Host.Wait(1.5f);
             Assert.False(CanvasGameoverAsk.instance);
