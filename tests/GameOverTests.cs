@@ -20,13 +20,18 @@ namespace Tests
             Play(false, score, cells.ToArray(), (0, new[] { 1 }), (1, new[] { 1, 1 }), (1, new[] { 1, 1 }));
         }
 
-        [Fact]
-        public void WithHatsLeftTheAskPanelTradesAHatToPlayOn()
+        static void PlayToTheAskPanel()
         {
             PlayAlmostFull(40, (0, 0), (5, 5));
             Place(0, 0, 0);
             Host.Wait(1.5f);
             Assert.True(CanvasGameoverAsk.instance);
+        }
+
+        [Fact]
+        public void WithHatsLeftTheAskPanelTradesAHatToPlayOn()
+        {
+            PlayToTheAskPanel();
             Assert.Equal("40", CanvasGameoverAsk.instance.txtScore.text);
             Assert.Equal(1, GameLogicController.instance.gameover);
             Tap("ButtonUseMagicHat");
@@ -75,10 +80,7 @@ namespace Tests
         [Fact]
         public void AGameLeftFromTheAskPanelIsNotResumed()
         {
-            PlayAlmostFull(40, (0, 0), (5, 5));
-            Place(0, 0, 0);
-            Host.Wait(1.5f);
-            Assert.True(CanvasGameoverAsk.instance);
+            PlayToTheAskPanel();
             Tap("ButtonPause");
             Tap("ButtonHome");
             Tap("ButtonPlay");
