@@ -417,7 +417,7 @@ public class Board : MonoBehaviour
                 listCellShadow.Add(cellMold);
         }
 
-        if (listCellShadow.Count == 0)
+        if (listCellShadow == null || listCellShadow.Count == 0)
         {
             listCellShadow = null;
             UpdateCounter();
@@ -428,7 +428,9 @@ public class Board : MonoBehaviour
         // overlaps are dropped.
         if (listCellShadow.Count == shape.cells.Count)
         {
+            var molds = listCellShadow;
             ClearCellMoldShadow();
+            listCellShadow = molds;
             var i = 0;
             listCellShadow2 = new List<CellMold>();
             foreach (var cell in listCellShadow)
@@ -437,7 +439,7 @@ public class Board : MonoBehaviour
                 // matches the i-th mold found.
                 SpriteHelper.ChangeSprite(cell.gameObject, SpriteHelper.GetSprite(shape.cells[i].gameObject));
                 cell.value = shape.cells[i].value;
-                var col = new Color(150, 150, 150, 0.4f);
+                var col = new Color(150 / 255f, 150 / 255f, 150 / 255f, 0.4f);
                 SpriteHelper.SetColor(cell.gameObject, col);
                 listCellShadow2.Add(cell);
                 i++;
@@ -974,6 +976,8 @@ public class Board : MonoBehaviour
                 comboStreakBonus += 1;
             var listRow = new List<List<CellMold>>();
             var listCol = new List<List<CellMold>>();
+            foreach (var column in columnToDelete) listCol.Add(cellsMold[column]);
+            foreach (var row in rowToDelete) listRow.Add(cellsMold.Select(column => column[row]).ToList());
             if (!GameController.instance.tutorialMode)
                 AnimationAddScore(GetAverageCoordinate(listRow, listCol), sumOfRowColCleared.ToString(), false);
             StartCoroutine(AnimateClearRowCol(rowToDelete, columnToDelete, checker));

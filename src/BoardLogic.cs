@@ -819,7 +819,6 @@ public class BoardLogic : MonoBehaviour
         ScoreManager.SaveBestScore(GameLogicController.instance.score);
         // The save is cleared at game over so the next launch starts fresh.
         GameLogicController.instance.ClearGameState();
-        ProgressData.SaveGame();
         GameLogicController.instance.CallVibrate();
         AudioManager.instance.PlayAudio(AudioManager.instance.audioOutOfLine);
         StartCoroutine(CanvasMainGame.instance.TakeSnapshot(Screen.width, Screen.height));

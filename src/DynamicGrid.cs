@@ -50,9 +50,9 @@ public class DynamicGrid : MonoBehaviour
         gridOffset.y = -(gridSize.y / 2) + cellSize.y / 2;
 
         // This overwrites the offset computed above, so cells sit one unit apart whatever gridSize
-        // is; for example, rows 7 gives an offset of -3.
-        gridOffset.x = -((rows - 1) * 1f / 2);
-        gridOffset.y = -((cols - 1) * 1f / 2);
+        // is; for example, cols 7 gives an x offset of -3.
+        gridOffset.x = -((cols - 1) * 1f / 2);
+        gridOffset.y = -((rows - 1) * 1f / 2);
 
         for (int i = 0; i < rows; i++)
         {

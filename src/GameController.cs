@@ -479,10 +479,11 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void UseMagicHatWhenGameOver(bool isUseMagicHat)
     {
-        // With no hats left, the game-over panel is shown, but the code below still runs.
+        // With no hats left, only the game-over panel is shown.
         if (isUseMagicHat && MagicHatManager.instance.GetNumOfMagicHat() <= 0)
         {
             ShowGameOverPanel();
+            return;
         }
 
         List<Shape> listShape = new List<Shape>();

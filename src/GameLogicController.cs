@@ -88,8 +88,7 @@ public class GameLogicController : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears only the current mode's slot in memory; the file keeps its old contents until the
-    /// next SaveGame.
+    /// Clears the current mode's slot and writes the file, so a finished game is not resumed.
     /// </summary>
     public void ClearGameState()
     {
@@ -102,6 +101,7 @@ public class GameLogicController : MonoBehaviour
         {
             progressData.progressNormal = null;
         }
+        ProgressData.SaveGame();
     }
 
     public void SaveCurrentProgress()

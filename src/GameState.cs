@@ -135,9 +135,9 @@ public class GameState
                 SingleBlock _singleBlock = blockBehavior.transform.GetChild(j).GetComponent<SingleBlock>();
                 values.Add(_singleBlock.value);
             }
-            // The angle is truncated to an int, so a rotation in the middle of a tween is saved as
-            // a partial angle.
-            this.blockStates.Add(new BlockState(blockBehavior.type, blockBehavior.Position, values, (int)blockBehavior.transform.eulerAngles.z, blockBehavior.index));
+            // The angle is rounded to a whole degree, so a rotation in the middle of a tween is
+            // saved as a partial angle.
+            this.blockStates.Add(new BlockState(blockBehavior.type, blockBehavior.Position, values, Mathf.RoundToInt(blockBehavior.transform.eulerAngles.z), blockBehavior.index));
         }
     }
 

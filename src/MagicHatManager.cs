@@ -51,11 +51,19 @@ public class MagicHatManager : MonoBehaviour
 
     private void Awake()
     {
+        // The boot scene loaded again brings a second manager; the first keeps its count.
+        if (instance != null && instance != this)
+        {
+            Destroy(this);
+            return;
+        }
         instance = this;
     }
     // Start is called before the first frame update
     void Start()
     {
+        if (instance != this)
+            return;
         LoadMagicHatInfo();
         instance = this;
         DontDestroyOnLoad(this);

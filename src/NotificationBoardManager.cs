@@ -282,6 +282,8 @@ public class NotificationBoardManager : MonoBehaviour
                                            {
                                                BoardLogic.instance.CreateEffectClearAll();
                                            }
+
+                                           isClearAll = true;
                                        });
 
 

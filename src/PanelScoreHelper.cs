@@ -34,14 +34,8 @@ public class PanelScoreHelper : MonoBehaviour {
         int currentValue = int.Parse(text.text);
         while(endvalue != currentValue)
         {
-            currentValue++;
-            
-            // Counts a single digit 0 to 9 and wraps, so the loop never ends when endValue is
-            // outside 0 to 9.
-            if(currentValue == 10)
-            {
-                currentValue = 0;
-            }
+            // Counts one step at a time toward endValue, up or down.
+            currentValue += endvalue > currentValue ? 1 : -1;
             SetText(currentValue);
             yield return new WaitForSeconds(duration);
 

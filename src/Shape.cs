@@ -1191,7 +1191,7 @@ public class Shape : MonoBehaviour
                 cells[1].transform.DOLocalMove(bottomLeftPos, animationDuration);
                 Vector3 topRightCornerPos = new Vector3(cells[2].transform.position.x + distance / 2 - distanceOfCellWhenOnMold / 2, cells[2].transform.position.y + offSet + distance / 2 - distanceOfCellWhenOnMold / 2, -6);
                 cells[2].transform.DOLocalMove(topRightCornerPos, animationDuration);
-                Vector3 bottomRightPos = new Vector3(cells[3].transform.position.x + distance / 2 - distanceOfCellWhenOnMold / 2, cells[2].transform.position.y + offSet - distance / 2 + distanceOfCellWhenOnMold / 2, -6);
+                Vector3 bottomRightPos = new Vector3(cells[3].transform.position.x + distance / 2 - distanceOfCellWhenOnMold / 2, cells[3].transform.position.y + offSet - distance / 2 + distanceOfCellWhenOnMold / 2, -6);
                 cells[3].transform.DOLocalMove(bottomRightPos, animationDuration);
                 break;
             default:

@@ -117,10 +117,10 @@ public class ShapeBehavior : MonoBehaviour
 				{
 					AudioManager.instance.PlayAudioWoodPlace();
 					call1Time = false;
+					gameObject.transform.DOMove(new Vector2(mousePosition.x, mousePosition.y + 1.5f), 0.1f);
 				}
 				thisShape.SetShapeScaleWhen(ShapeScale.Drag);
 				
-				gameObject.transform.DOMove(new Vector2(mousePosition.x, mousePosition.y + 1.5f), 0.1f);
 
 				if (gameManager.tutorialMode)
 				{
@@ -251,8 +251,8 @@ public class ShapeBehavior : MonoBehaviour
 				}
 
 				// Single-cell pieces rotate silently in the main game. In the rotate tutorial, the
-				// sound further down plays for every tap.
-				if (thisShape.cells.Count > 1)
+				// sound further down plays once for every tap.
+				if (thisShape.cells.Count > 1 && !CanvasTutorialRotate.instance)
 				{
 					AudioManager.instance.PlayAudioButton1();
 				}
@@ -467,7 +467,7 @@ public class ShapeBehavior : MonoBehaviour
 				break;
 			case 1:
 				var targetPos2 = SM.Mold2.transform.position;
-				targetPos.z = 0;
+				targetPos2.z = 0;
 				if (isUseMagicHat)
 				{
                     if (GameController.instance.tutorialMode)
@@ -494,7 +494,7 @@ public class ShapeBehavior : MonoBehaviour
 				break;
 			case 2:
 				var targetPos3 = SM.Mold3.transform.position;
-				targetPos.z = 0;
+				targetPos3.z = 0;
 				if (isUseMagicHat)
 				{
                     if (gameManager.tutorialMode)

@@ -117,6 +117,19 @@ namespace Tests
         }
 
         [Fact]
+        public void TwoLinesThatClearTheBoardPayTheMultiLineAndClearAllBonusesAndAHat()
+        {
+            Play(false, 0, new[] { (0, 0, 6), (1, 1, 6) }, (0, new[] { 4 }), (0, new[] { 2 }), (0, new[] { 2 }));
+            GameLogicController.instance.numOfMove = 5;
+            int hats = MagicHatManager.instance.GetNumOfMagicHat();
+            Place(0, 0, 1);
+            Host.Wait(4f);
+            Assert.Equal(3 * TenxConst.scorePerCell + TenxConst.bonusScore * 3 + TenxConst.clearAll, GameLogicController.instance.score);
+            Assert.NotNull(CanvasBonus.FindObjectOfType<CanvasBonus>());
+            Assert.Equal(hats + 1, MagicHatManager.instance.GetNumOfMagicHat());
+        }
+
+        [Fact]
         public void ReachingAThousandPointsGivesAHat()
         {
             Play(false, 990, new[] { (0, 0, 6), (2, 2, 1) }, (0, new[] { 4 }), (0, new[] { 2 }), (0, new[] { 2 }));
