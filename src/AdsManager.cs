@@ -191,6 +191,11 @@ public class AdsManager : MonoBehaviour
 
     public void RequestInterstitial()
     {
+        // The previous ad and its handlers are released before a new one is made.
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adInterstitial);
 
         // Called when an ad request has successfully loaded.

@@ -85,8 +85,8 @@ public class CanvasBuyMagichHat : CanvasGame {
 
 	public override void TapToHidePanel()
 	{
-		// Tapping the overlay uses its own hide path, which skips the back-press guard and the
-		// sorting and board-touch restore.
+		// Tapping the overlay uses its own hide path, which keeps the canvas camera while it slides
+		// out.
 		EventTrigger trigger 			= panelBgr.AddComponent<EventTrigger>();
 		EventTrigger.Entry entry 		= new EventTrigger.Entry();
 		entry.eventID 					= EventTriggerType.PointerClick;
@@ -97,6 +97,9 @@ public class CanvasBuyMagichHat : CanvasGame {
 	// This fix when reopen panel buy magic hat
 	public void HidePanelMainAfterTapOverlay()
 	{
+		if(isPressedBackButton)
+			return;
+		isPressedBackButton = true;
 		AudioManager.instance.PlayAudio(AudioManager.instance.audioWhosh);
 		Sequence panelMainSeq = DOTween.Sequence();
 		panelMainSeq.Append(panelMain.transform.DOMove(hidePos, 0.3f).SetEase(transitionInType));
@@ -107,10 +110,9 @@ public class CanvasBuyMagichHat : CanvasGame {
 	}
 	public void DidHidePanelMainAfterTapOverlay()
 	{
-		GameController.instance.EnableTouch();
-		// Resets the reopen flag so the main game does not show this panel again.
-		PlayerPrefs.SetInt(CanvasMainGame.key_reopen_panel, 0);
-		Destroy(this.gameObject);
+		// The same restore as a hide from back or OK: sorting, touch and the reopen flag, so the
+		// main game does not show this panel again.
+		DidHidePanelMain();
 	}
 
 	public override void DidHidePanelMain()

@@ -180,6 +180,9 @@ public class CanvasGameover : CanvasGame
     public string GetEventForScore()
     {
         int _score = 0;
+        if (GameController.instance != null) {
+            _score = GameController.instance.score;
+        }
         if (GameLogicController.instance != null) {
             _score = GameLogicController.instance.score;
         }

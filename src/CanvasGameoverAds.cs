@@ -112,12 +112,16 @@ public class CanvasGameoverAds : CanvasGame
     //hide panel
     public override void HidePanelMain()
     {
+        // A second call while the panel slides out would open the next screen twice.
+        if (isPressedBackButton)
+            return;
+        isPressedBackButton = true;
         AudioManager.instance.PlayAudio (AudioManager.instance.audioWhosh);
 
         Sequence seq = DOTween.Sequence ();
 
         // The next screen is created as the slide-out starts, so the two overlap and there is no
-        // empty frame. Every HidePanelMain call spawns another copy.
+        // empty frame.
         seq.OnStart (
             () => {
                 GameObject _gameOverAds = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");

@@ -14,6 +14,7 @@ public class CanvasHome : CanvasGame
     public static string key_first_open = "KEY_FIRST_OPEN";
     public static string key_first_open_rotate = "KEY_FIRST_OPEN_ROTATE";
     public static string time_start_to_wait_gift = "KEY_START_WAIT_GIFT";
+    public static string day_start_to_wait_gift = "KEY_START_WAIT_GIFT_DAY";
     public static string key_time_to_next_gift = "TIME_NEXT_GIFT";
     public static string check_wait_gift = "KEY_CHECK_WAIT";
     public static string check_user_ver115 = "KEY_V1_2";
@@ -288,7 +289,8 @@ public class CanvasHome : CanvasGame
             bool test = true;
             return AdsManager.instance.GetRewardAds().IsLoaded() == test;
         });
-        panelVideo.SetActive(true);
+        // The video overlay belongs to a gift still waiting; a gift already active keeps its look.
+        panelVideo.SetActive(isWaitForNextGift);
         btnGift.interactable = true;
     }
 
@@ -299,12 +301,12 @@ public class CanvasHome : CanvasGame
         // Reloaded here because remote config may have fetched a new value after the field
         // initializer ran.
         timeToNextGift = FirebaseRemoteConfig.freeGiftTime * 60 * 60; ;
-        // Only the time of day is stored, not the date. Resume assumes less than one day has
-        // passed.
+        // The time of day and the day are stored, so a resume counts the whole days between.
         TimeSpan time = DateTime.Now.TimeOfDay;
         float totalSeconds = (float)time.TotalSeconds;
 
         PlayerPrefs.SetFloat(time_start_to_wait_gift, totalSeconds);
+        PlayerPrefs.SetInt(day_start_to_wait_gift, (DateTime.Today - DateTime.MinValue).Days);
         textTime.gameObject.SetActive(true);
         isWaitForNextGift = true;
 
@@ -344,8 +346,11 @@ public class CanvasHome : CanvasGame
             TimeSpan startTime = TimeSpan.FromSeconds(startGetGiftTime);
             //Lay ra quang thoi gian de duoc nhan gift
             TimeSpan subtractTime = timeNow - startTime;
-            // A negative gap means midnight passed. For example, a start at 23:00 and now 01:00
-            // gives -22h, which plus one day is 2h.
+            // The days since the start day are added; a wait saved without its day counts as today.
+            int today = (DateTime.Today - DateTime.MinValue).Days;
+            subtractTime += TimeSpan.FromDays(today - PlayerPrefs.GetInt(day_start_to_wait_gift, today));
+            // A negative gap, in a wait saved without its day, means midnight passed. For example,
+            // a start at 23:00 and now 01:00 gives -22h, which plus one day is 2h.
             if (subtractTime < TimeSpan.Zero)
             {
                 subtractTime += TimeSpan.FromDays(1);

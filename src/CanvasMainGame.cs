@@ -92,8 +92,16 @@ public class CanvasMainGame : CanvasGame
         }
         else
         {
-            GameLogicController.instance.SaveGameState();
-            BoardLogic.instance.DisableTouch();
+            if (GameController.instance)
+            {
+                GameController.instance.DisableTouch();
+                GameStateManager.instance.SaveGameState();
+            }
+            if (GameLogicController.instance)
+            {
+                GameLogicController.instance.SaveGameState();
+                BoardLogic.instance.DisableTouch();
+            }
             var _panelBuyMagicHat =  Resources.Load<GameObject>("Prefab/Canvas/CanvasBuyMagicHat") as GameObject;
             Instantiate(_panelBuyMagicHat, this.gameObject.transform.parent.transform);
             PlayerPrefs.SetInt(key_reopen_panel, 1);
@@ -189,6 +197,7 @@ public class CanvasMainGame : CanvasGame
 
         //Reset rendertexture
         newCam.targetTexture = null;
+        Destroy(mapScreenRT);
         var _width = 510;
         // Scales the 510 px crop side from a 576x1024 reference to the real screen. The scale
         // follows height when the screen is relatively wider than the reference and width

@@ -149,9 +149,16 @@ public class CanvasPause : CanvasGame
     }
 
     public void DidHidePanelMainAfterTapOverlay() {
-        GameController.instance.EnableTouch();
+        if (GameController.instance) {
+            GameController.instance.EnableTouch();
+        }
+        if (BoardLogic.instance) {
+            BoardLogic.instance.EnableTouch();
+        }
         panelBgr.GetComponent<Image>().raycastTarget = false;
-        SpawnManager.instance.SetSortingLayerAllAvailableShape(false);
+        if (SpawnManager.instance) {
+            SpawnManager.instance.SetSortingLayerAllAvailableShape(false);
+        }
         panelBgr.SetActive(false);
         isPressedBackButton = false;
     }

@@ -26,6 +26,11 @@ namespace Tests
             Host.Wait(0.5f);
             Assert.True(CanvasGift.instance.isWatchAds);
             Assert.Equal(hats + 2 * FirebaseRemoteConfig.freeGiftValue, MagicHatManager.instance.GetNumOfMagicHat());
+            // Back two days later, the wait is over.
+            PlayerPrefs.SetInt(CanvasHome.day_start_to_wait_gift, PlayerPrefs.GetInt(CanvasHome.day_start_to_wait_gift) - 2);
+            Restart();
+            Host.Wait(1f);
+            Assert.Equal(CanvasHome.instance.sprActive, CanvasHome.instance.btnGift.image.sprite);
         }
 
         [Fact]
