@@ -135,8 +135,8 @@ public class GameState
                 SingleBlock _singleBlock = blockBehavior.transform.GetChild(j).GetComponent<SingleBlock>();
                 values.Add(_singleBlock.value);
             }
-            // The angle is rounded to a whole degree, so a rotation in the middle of a tween is
-            // saved as a partial angle.
+            // The angle is rounded to a whole degree, so a turn at rest whose z reads just under 90
+            // is saved as 90.
             this.blockStates.Add(new BlockState(blockBehavior.type, blockBehavior.Position, values, Mathf.RoundToInt(blockBehavior.transform.eulerAngles.z), blockBehavior.index));
         }
     }
