@@ -231,7 +231,7 @@ public class CanvasPause : CanvasGame
         AudioManager.instance.PlayAudioButton1();
         HidePanelMainWhenRestart();
         FirebaseLogEvent.CallFirebaseLogEvent("button_restart");
-        if (GameLogicController.instance) {
+        if (BoardLogic.instance) {
             if (BoardLogic.instance.isRotateMode)
             {
                 FirebaseLogEvent.CallFirebaseLogEvent("pause_restart_game_rotate");
