@@ -110,7 +110,7 @@ public class AdsManager : MonoBehaviour
     public AdSize CalculateBannerHeight()
     {
         var dpi = Screen.dpi;
-        var aspectRatio = ((float)Screen.width * 1) / (float)Screen.height;
+        var aspectRatio = (float)Screen.width / Screen.height;
         // RoundToInt of dpi / 160 gives 0 on screens under 80 dpi, making the limit 0 so only the
         // aspect test decides.
         if (Screen.height <= 400 * Mathf.RoundToInt(dpi / 160f))
@@ -344,7 +344,7 @@ public class AdsManager : MonoBehaviour
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
         string type = args.Type;
-        double amount = (double)args.Amount;
+        double amount = args.Amount;
         MonoBehaviour.print("HandleRewardBasedVideoRewarded event received for "
                         + amount.ToString() + " " + type);
         videoShown = true;
@@ -370,7 +370,7 @@ public class AdsManager : MonoBehaviour
         if (CanvasHome.instance)
         {
             CanvasHome.instance.panelVideo.SetActive(rewardBasedVideo.IsLoaded());
-            CanvasHome.instance.btnGift.interactable = (rewardBasedVideo.IsLoaded());
+            CanvasHome.instance.btnGift.interactable = rewardBasedVideo.IsLoaded();
             FirebaseLogEvent.CallFirebaseLogEvent("close_rewardads_gift");
         }
     }

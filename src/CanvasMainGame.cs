@@ -40,9 +40,9 @@ public class CanvasMainGame : CanvasGame
     // Start is called before the first frame update
     public override void Start()
     {
-        var _panel =  Resources.Load<GameObject>("Prefab/Canvas/CanvasPause") as GameObject;
+        var _panel =  Resources.Load<GameObject>("Prefab/Canvas/CanvasPause");
         panelPause = Instantiate(_panel, this.gameObject.transform.parent.transform).GetComponent<CanvasPause>();
-        prefabPanelGift = Resources.Load<GameObject>("Prefab/Canvas/Gift/CanvasGift") as GameObject;
+        prefabPanelGift = Resources.Load<GameObject>("Prefab/Canvas/Gift/CanvasGift");
         instance = this;
         // A missing key reads as 0, so the buy panel only reopens after ButtonMagicHat has stored
         // 1.
@@ -51,7 +51,7 @@ public class CanvasMainGame : CanvasGame
             // Touch is disabled before the buy panel appears so the board cannot take input behind
             // it.
             BoardLogic.instance.DisableTouch();
-            var _panelBuyMagicHat =  Resources.Load<GameObject>("Prefab/Canvas/CanvasBuyMagicHat") as GameObject;
+            var _panelBuyMagicHat =  Resources.Load<GameObject>("Prefab/Canvas/CanvasBuyMagicHat");
             Instantiate(_panelBuyMagicHat, this.gameObject.transform.parent.transform);
             PlayerPrefs.SetInt(key_reopen_panel, 0);
         }
@@ -102,7 +102,7 @@ public class CanvasMainGame : CanvasGame
                 GameLogicController.instance.SaveGameState();
                 BoardLogic.instance.DisableTouch();
             }
-            var _panelBuyMagicHat =  Resources.Load<GameObject>("Prefab/Canvas/CanvasBuyMagicHat") as GameObject;
+            var _panelBuyMagicHat =  Resources.Load<GameObject>("Prefab/Canvas/CanvasBuyMagicHat");
             Instantiate(_panelBuyMagicHat, this.gameObject.transform.parent.transform);
             PlayerPrefs.SetInt(key_reopen_panel, 1);
         }
@@ -111,19 +111,19 @@ public class CanvasMainGame : CanvasGame
 
     public void ShowPanelGameover1()
     {
-        var _panelGameoverAsk = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameoverAsk") as GameObject;
+        var _panelGameoverAsk = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameoverAsk");
         Instantiate(_panelGameoverAsk, this.gameObject.transform.parent.transform);
     }
 
     public void ShowPanelGameover2()
     {
-        var _panelGameoverAds = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOverAds") as GameObject;
+        var _panelGameoverAds = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOverAds");
         Instantiate(_panelGameoverAds, this.gameObject.transform.parent.transform);
     }
 
     public void ShowPanelGameover3()
     {
-        var _panelGameover = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver") as GameObject;
+        var _panelGameover = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");
         Instantiate(_panelGameover, this.gameObject.transform.parent.transform);
     }
 
@@ -147,7 +147,7 @@ public class CanvasMainGame : CanvasGame
     public void DrawHand()
     {
         SpawnManager spawnManager = SpawnManager.instance;
-        GameObject _hand = Resources.Load<GameObject>("Prefab/Hand") as GameObject;
+        GameObject _hand = Resources.Load<GameObject>("Prefab/Hand");
         // The hand is a world object, not a UI child, and sits at z = -9 so it draws in front of
         // the board.
         hand = Instantiate(_hand, new Vector3(0, 0, 0), Quaternion.identity);
@@ -289,7 +289,7 @@ public class CanvasMainGame : CanvasGame
     public void PlayEffect1000Score()
     {
         FirebaseLogEvent.CallFirebaseLogEvent("bonus_1000_score");
-        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus") as GameObject;
+        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus");
         Instantiate(_canvasReceivedBonus, this.gameObject.transform.parent.transform);
         MagicHatManager.instance.AddMagicHat(1);
         MagicHatManager.instance.SaveMagicHatInfo();
@@ -298,7 +298,7 @@ public class CanvasMainGame : CanvasGame
     public void PlayEffectBonusClearAll()
     {
         FirebaseLogEvent.CallFirebaseLogEvent("bonus_clear_all");
-        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus") as GameObject;
+        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus");
         Instantiate(_canvasReceivedBonus, this.gameObject.transform.parent.transform);
         MagicHatManager.instance.AddMagicHat(1);
         MagicHatManager.instance.SaveMagicHatInfo();
@@ -311,7 +311,7 @@ public class CanvasMainGame : CanvasGame
     public void PlayEffectClearAllWith1000Score()
     {
         FirebaseLogEvent.CallFirebaseLogEvent("bonus_clear_all_1000_score");
-        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus") as GameObject;
+        var _canvasReceivedBonus = Resources.Load<GameObject>("Prefab/Canvas/Bonus/CanvasBonus");
         CanvasBonus bonusPanel = Instantiate(_canvasReceivedBonus, this.gameObject.transform.parent.transform).GetComponent<CanvasBonus>();
         bonusPanel.isClearAll = true;
         MagicHatManager.instance.AddMagicHat(2);
@@ -357,7 +357,7 @@ public class CanvasMainGame : CanvasGame
 
     public void PlayEffectMagicHat()
     {
-        var _particle = Resources.Load<GameObject>("Prefabs/particle_star_magichat") as GameObject;
+        var _particle = Resources.Load<GameObject>("Prefabs/particle_star_magichat");
         var postiton = buttonMagicHat.GetComponent<RectTransform>().transform.position;
         particle = Instantiate(_particle, postiton, Quaternion.identity, this.gameObject.transform.parent.transform);
         UpdateParticlePosition();

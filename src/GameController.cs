@@ -305,7 +305,7 @@ public class GameController : MonoBehaviour
     {
         var worldMagicHatButtonPos = (Vector2)CanvasTutorial2.instance.buttonMagicHat.transform.position;
         var star_explosion = Resources.Load<GameObject>("Prefabs/particle_star_explosion");
-        var star_explosion_spawn = Instantiate(star_explosion, worldMagicHatButtonPos, Quaternion.identity) as GameObject;
+        var star_explosion_spawn = Instantiate(star_explosion, worldMagicHatButtonPos, Quaternion.identity);
         // The particle object destroys itself after 4 seconds, so repeated bursts do not pile up.
         Destroy(star_explosion_spawn, 4f);
     }
@@ -314,7 +314,7 @@ public class GameController : MonoBehaviour
     {
         var worldMagicHatButtonPos = (Vector2)CanvasMainGame.instance.buttonMagicHat.transform.position;
         var star_explosion = Resources.Load<GameObject>("Prefabs/particle_star_explosion");
-        var star_explosion_spawn = Instantiate(star_explosion, worldMagicHatButtonPos, Quaternion.identity) as GameObject;
+        var star_explosion_spawn = Instantiate(star_explosion, worldMagicHatButtonPos, Quaternion.identity);
         Destroy(star_explosion_spawn, 4f);
     }
 
@@ -414,7 +414,7 @@ public class GameController : MonoBehaviour
         {
             // Mathf.Lerp clamps its t value, and rounding gives whole numbers; for example, from 0
             // to 10 at half the duration this shows 5.
-            int points = (int)Mathf.Round(Mathf.Lerp(fromValue, toValue, (float)currentTime / duration));
+            int points = (int)Mathf.Round(Mathf.Lerp(fromValue, toValue, currentTime / duration));
             text.text = points + "";
             currentTime += Time.deltaTime;
             yield return null;
@@ -730,7 +730,7 @@ public class GameController : MonoBehaviour
         foreach (Shape item in list)
         {
             var hint_rotate = Resources.Load<GameObject>("Prefabs/hint_rotate_object");
-            var hint_rotate_spawn = Instantiate(hint_rotate, item.transform.parent.position, Quaternion.identity, SpawnManager.instance.transform) as GameObject;
+            var hint_rotate_spawn = Instantiate(hint_rotate, item.transform.parent.position, Quaternion.identity, SpawnManager.instance.transform);
             listHintRotate.Add(hint_rotate_spawn);
         }
     }

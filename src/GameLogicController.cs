@@ -155,7 +155,7 @@ public class GameLogicController : MonoBehaviour
     public void SetCanVibrate(bool value)
     {
         canVibrate = value;
-        PlayerPrefs.SetInt(key_vibrate, (canVibrate ? 1 : 0));
+        PlayerPrefs.SetInt(key_vibrate, canVibrate ? 1 : 0);
     }
 
     public void CallVibrate()
@@ -167,7 +167,7 @@ public class GameLogicController : MonoBehaviour
     public void ToggleVibrate()
     {
         canVibrate = !canVibrate;
-        PlayerPrefs.SetInt(key_vibrate, (canVibrate ? 1 : 0));
+        PlayerPrefs.SetInt(key_vibrate, canVibrate ? 1 : 0);
         FirebaseLogEvent.CallFirebaseLogEvent(canVibrate ? "vibration_on" : "vibration_off");
     }
 

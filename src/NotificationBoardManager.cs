@@ -69,7 +69,7 @@ public class NotificationBoardManager : MonoBehaviour
         // Aspect ratio of 0.7 or wider uses 3:4 for text scaling, narrower screens use 5:8.
         float currentRatio = 0;
         float maxRatio = 0;
-        if (((float)Camera.main.pixelWidth / (float)Camera.main.pixelHeight) >= 0.7f)
+        if ((float)Camera.main.pixelWidth / Camera.main.pixelHeight >= 0.7f)
         {
             maxRatio = 3.0f / 4.0f;
             currentRatio = maxRatio;

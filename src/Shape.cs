@@ -158,9 +158,9 @@ public class Shape : MonoBehaviour
         {
             int cellValue = RandomCellValue();
             Cell cell = Cell.CreateCell(cellPrefab, this.gameObject.transform, cellValue, skinType);
-            CellInfo cellInfo = new CellInfo(cellPositions[i], (int)cellValue);
+            CellInfo cellInfo = new CellInfo(cellPositions[i], cellValue);
             cell.SetCell(cellInfo);
-            SpriteHelper.ChangeSprite(cell.gameObject, sprites[(int)cellValue]);
+            SpriteHelper.ChangeSprite(cell.gameObject, sprites[cellValue]);
             cells.Add(cell);
         }
         if (cellsCount == 4)
@@ -192,7 +192,7 @@ public class Shape : MonoBehaviour
         foreach (Cell c in this.cells)
         {
             c.value = listCellValue[cells.IndexOf(c)];
-            SpriteHelper.ChangeSprite(c.gameObject, sprites[(int)c.value]);
+            SpriteHelper.ChangeSprite(c.gameObject, sprites[c.value]);
         }
     }
     //Get first cell of shape
@@ -944,7 +944,7 @@ public class Shape : MonoBehaviour
         // The +90 step is wrapped so the angle alternates 0 ↔ 90 and 45 ↔ 135, and each angle
         // keeps a case in the switch above.
         rotationAngle += 90;
-        if ((rotationAngle == 225))
+        if (rotationAngle == 225)
         {
             rotationAngle = 45;
         }
