@@ -605,13 +605,7 @@ public class Board : MonoBehaviour
         foreach (var counter in listTextColumnCounter)
             if (counter.textNumber.text !=
                 GetColumnValue(listTextColumnCounter.IndexOf(counter)).ToString())
-            {
-                while (true)
-                {
-                    StartCoroutine(TextAnimation(counter, true));
-                    break;
-                }
-            }
+                StartCoroutine(TextAnimation(counter, true));
     }
 
     public void UpdateRowCounter()
@@ -619,13 +613,7 @@ public class Board : MonoBehaviour
         foreach (var counter in listTextRowCounter)
             if (counter.textNumber.text !=
                 GetRowValue(listTextRowCounter.IndexOf(counter)).ToString())
-            {
-                while (true)
-                {
-                    StartCoroutine(TextAnimation(counter, false));
-                    break;
-                }
-            }
+                StartCoroutine(TextAnimation(counter, false));
     }
 
     private IEnumerator TextAnimation(RowColCounter counter, bool isCol)
@@ -635,43 +623,19 @@ public class Board : MonoBehaviour
         var anim = counter.GetComponent<Animation>();
         if (isCol)
         {
-            var colIndex = listTextColumnCounter.IndexOf(counter);
-            var realValue = GetColumnValue(colIndex);
-            var colValue = GetColumnValue1(colIndex);
+            var realValue = GetColumnValue(listTextColumnCounter.IndexOf(counter));
             if (counterText < realValue)
-            {
-                if (realValue == colValue)
-                    anim.Play("RowCounterAnimationMoveToFromMidToTop", PlayMode.StopAll);
-                else
-                    anim.Play("RowCounterAnimationMoveToFromMidToTop", PlayMode.StopAll);
-            }
+                anim.Play("RowCounterAnimationMoveToFromMidToTop", PlayMode.StopAll);
             else if (counterText > realValue)
-            {
-                if (realValue == colValue)
-                    anim.Play("RowCounterAnimationMoveFromMidToBottm", PlayMode.StopAll);
-                else
-                    anim.Play("RowCounterAnimationMoveFromMidToBottm", PlayMode.StopAll);
-            }
+                anim.Play("RowCounterAnimationMoveFromMidToBottm", PlayMode.StopAll);
         }
         else
         {
-            var rowIndex = listTextRowCounter.IndexOf(counter);
-            var realValue = GetRowValue(rowIndex);
-            var rowValue = GetRowValue1(rowIndex);
+            var realValue = GetRowValue(listTextRowCounter.IndexOf(counter));
             if (counterText < realValue)
-            {
-                if (realValue == rowValue)
-                    anim.Play("RowCounterAnimationMoveToFromMidToTop1", PlayMode.StopAll);
-                else
-                    anim.Play("RowCounterAnimationMoveToFromMidToTop1", PlayMode.StopAll);
-            }
+                anim.Play("RowCounterAnimationMoveToFromMidToTop1", PlayMode.StopAll);
             else if (counterText > realValue)
-            {
-                if (realValue == rowValue)
-                    anim.Play("RowCounterAnimationMoveFromMidToBottm1", PlayMode.StopAll);
-                else
-                    anim.Play("RowCounterAnimationMoveFromMidToBottm1", PlayMode.StopAll);
-            }
+                anim.Play("RowCounterAnimationMoveFromMidToBottm1", PlayMode.StopAll);
         }
 
         yield return new WaitUntil(() =>
@@ -935,7 +899,7 @@ public class Board : MonoBehaviour
     {
         var columnToDelete = new List<int>();
         for (var i = 0; i < (int) boardSize.x; i++)
-            if (GetColumnValue1(i) == 10)
+            if (GetPlacedColumnValue(i) == 10)
                 columnToDelete.Add(i);
         return columnToDelete;
     }
@@ -944,7 +908,7 @@ public class Board : MonoBehaviour
     {
         var rowToDelete = new List<int>();
         for (var i = 0; i < (int) boardSize.y; i++)
-            if (GetRowValue1(i) == 10)
+            if (GetPlacedRowValue(i) == 10)
                 rowToDelete.Add(i);
         return rowToDelete;
     }
@@ -1681,7 +1645,7 @@ public class Board : MonoBehaviour
     /// <summary>
     /// Counts only placed cells. This is the sum the clear rule compares with 10.
     /// </summary>
-    public int GetColumnValue1(int column)
+    public int GetPlacedColumnValue(int column)
     {
         var result = 0;
         foreach (var cell in cellsMold[column])
@@ -1691,7 +1655,7 @@ public class Board : MonoBehaviour
         return result;
     }
 
-    public int GetRowValue1(int row)
+    public int GetPlacedRowValue(int row)
     {
         var result = 0;
         for (var i = 0; i < boardSize.x; i++)
@@ -1703,7 +1667,7 @@ public class Board : MonoBehaviour
     /// <summary>
     /// Counts only preview values held by empty molds.
     /// </summary>
-    public int GetColumnValue2(int column)
+    public int GetPreviewColumnValue(int column)
     {
         var result = 0;
         foreach (var cell in cellsMold[column])
@@ -1713,7 +1677,7 @@ public class Board : MonoBehaviour
         return result;
     }
 
-    public int GetRowValue2(int row)
+    public int GetPreviewRowValue(int row)
     {
         var result = 0;
         for (var i = 0; i < boardSize.x; i++)
@@ -1726,7 +1690,7 @@ public class Board : MonoBehaviour
     /// Returns -1 for a completely filled column so callers' 4..9 range test skips it. Otherwise it
     /// returns the sum of the placed cells.
     /// </summary>
-    public int GetColumnValue3(int column)
+    public int GetPlacedColumnValueIfNotFull(int column)
     {
         var result = 0;
         var number = 0;
@@ -1743,9 +1707,9 @@ public class Board : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as GetColumnValue3 for a row: -1 when every cell in the row is filled.
+    /// Same as GetPlacedColumnValueIfNotFull for a row: -1 when every cell in the row is filled.
     /// </summary>
-    public int GetRowValue3(int row)
+    public int GetPlacedRowValueIfNotFull(int row)
     {
         var result = 0;
         var number = 0;
@@ -2282,7 +2246,7 @@ public class Board : MonoBehaviour
         var listCompleteCell = new List<int>();
         for (var i = 0; i < boardSize.x; i++)
         {
-            var value = GetColumnValue3(i);
+            var value = GetPlacedColumnValueIfNotFull(i);
             if (value >= 4 && value < 10)
                 if (!listResult.Contains(10 - value))
                     listResult.Add(10 - value);
@@ -2290,7 +2254,7 @@ public class Board : MonoBehaviour
 
         for (var i = 0; i < boardSize.y; i++)
         {
-            var value = GetRowValue3(i);
+            var value = GetPlacedRowValueIfNotFull(i);
             if (value >= 4 && value < 10)
                 if (!listCompleteCell.Contains(10 - value) && !listResult.Contains(10 - value))
                     listCompleteCell.Add(10 - value);

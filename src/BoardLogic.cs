@@ -411,7 +411,7 @@ public class BoardLogic : MonoBehaviour
         List<int> rows = new List<int>();
         for (int i = 0; i < (int)_gridSize.x; i++)
         {
-            if (GetRowValue1(i) == 10)
+            if (GetPlacedRowValue(i) == 10)
             {
                 rows.Add(i);
             }
@@ -424,7 +424,7 @@ public class BoardLogic : MonoBehaviour
         List<int> columns = new List<int>();
         for (int j = 0; j < (int)_gridSize.y; j++)
         {
-            if (GetColumnValue1(j) == 10)
+            if (GetPlacedColumnValue(j) == 10)
             {
                 columns.Add(j);
             }
@@ -612,18 +612,18 @@ public class BoardLogic : MonoBehaviour
 
     public int GetRowValue(int row)
     {
-        return GetRowValue1(row) + GetRowValue2(row);
+        return GetPlacedRowValue(row) + GetPreviewRowValue(row);
     }
 
     public int GetColumnValue(int column)
     {
-        return GetColumnValue1(column) + GetColumnValue2(column);
+        return GetPlacedColumnValue(column) + GetPreviewColumnValue(column);
     }
 
     /// <summary>
     /// Counts placed blocks only: the sum the clear rule compares with 10.
     /// </summary>
-    public int GetRowValue1(int row)
+    public int GetPlacedRowValue(int row)
     {
         int result = 0;
         for (int j = 0; j < (int)_gridSize.y; j++)
@@ -631,7 +631,7 @@ public class BoardLogic : MonoBehaviour
         return result;
     }
 
-    public int GetColumnValue1(int column)
+    public int GetPlacedColumnValue(int column)
     {
         int result = 0;
         for (int i = 0; i < (int)_gridSize.x; i++)
@@ -642,7 +642,7 @@ public class BoardLogic : MonoBehaviour
     /// <summary>
     /// Counts only the preview values the dragged block shows on empty cells.
     /// </summary>
-    public int GetRowValue2(int row)
+    public int GetPreviewRowValue(int row)
     {
         int result = 0;
         for (int j = 0; j < (int)_gridSize.y; j++)
@@ -650,7 +650,7 @@ public class BoardLogic : MonoBehaviour
         return result;
     }
 
-    public int GetColumnValue2(int column)
+    public int GetPreviewColumnValue(int column)
     {
         int result = 0;
         for (int i = 0; i < (int)_gridSize.x; i++)
@@ -668,14 +668,14 @@ public class BoardLogic : MonoBehaviour
         for (int i = 0; i < (int)_gridSize.x; i++)
         {
             bool isFull = Enumerable.Range(0, (int)_gridSize.y).All(j => GridTransforms[i, j].childCount > 0);
-            int value = GetRowValue1(i);
+            int value = GetPlacedRowValue(i);
             if (!isFull && value >= 4 && value < 10 && !listResult.Contains(10 - value))
                 listResult.Add(10 - value);
         }
         for (int j = 0; j < (int)_gridSize.y; j++)
         {
             bool isFull = Enumerable.Range(0, (int)_gridSize.x).All(i => GridTransforms[i, j].childCount > 0);
-            int value = GetColumnValue1(j);
+            int value = GetPlacedColumnValue(j);
             if (!isFull && value >= 4 && value < 10 && !listResult.Contains(10 - value))
                 listResult.Add(10 - value);
         }

@@ -38,22 +38,13 @@ public class Counter : MonoBehaviour
     {
         if (BoardLogic.instance.listRowCounter.Contains(this))
         {
-            // A nonzero GetRowValue2 turns the counter red and enlarged; zero returns it to grey
-            // at normal size.
-            if (BoardLogic.instance.GetRowValue2(BoardLogic.instance.listRowCounter.IndexOf(this)) != 0)
+            // A nonzero GetPreviewRowValue turns the counter red and enlarged; zero returns it to
+            // grey at normal size.
+            if (BoardLogic.instance.GetPreviewRowValue(BoardLogic.instance.listRowCounter.IndexOf(this)) != 0)
             {
                 textNumber.color = colorRed;
                 textNumber.transform.DOScale(1.3f, 0.5f);
-                // Both branches call UpdateText, so the text is refreshed whether or not the two
-                // values differ.
-                if (BoardLogic.instance.GetRowValue2(BoardLogic.instance.listRowCounter.IndexOf(this)).ToString() != BoardLogic.instance.GetRowValue(BoardLogic.instance.listRowCounter.IndexOf(this)).ToString())
-                {
-                    UpdateText();
-                }
-                else
-                {
-                    UpdateText();
-                }
+                UpdateText();
             }
             else
             {
@@ -64,18 +55,11 @@ public class Counter : MonoBehaviour
         }
         else if (BoardLogic.instance.listColumnCounter.Contains(this))
         {
-            if (BoardLogic.instance.GetColumnValue2(BoardLogic.instance.listColumnCounter.IndexOf(this)) != 0)
+            if (BoardLogic.instance.GetPreviewColumnValue(BoardLogic.instance.listColumnCounter.IndexOf(this)) != 0)
             {
                 textNumber.color = colorRed;
                 textNumber.transform.DOScale(1.3f, 0.5f);
-                if (BoardLogic.instance.GetColumnValue2(BoardLogic.instance.listColumnCounter.IndexOf(this)).ToString() != BoardLogic.instance.GetColumnValue(BoardLogic.instance.listColumnCounter.IndexOf(this)).ToString())
-                {
-                    UpdateText();
-                }
-                else
-                {
-                    UpdateText();
-                }
+                UpdateText();
             }
             else
             {
@@ -91,13 +75,13 @@ public class Counter : MonoBehaviour
     {
         if (BoardLogic.instance.listRowCounter.Contains(this))
         {
-            if (BoardLogic.instance.GetRowValue2(BoardLogic.instance.listRowCounter.IndexOf(this)) != 0)
+            if (BoardLogic.instance.GetPreviewRowValue(BoardLogic.instance.listRowCounter.IndexOf(this)) != 0)
             {
             }
         }
         if (BoardLogic.instance.listColumnCounter.Contains(this))
         {
-            if (BoardLogic.instance.GetColumnValue2(BoardLogic.instance.listColumnCounter.IndexOf(this)) != 0)
+            if (BoardLogic.instance.GetPreviewColumnValue(BoardLogic.instance.listColumnCounter.IndexOf(this)) != 0)
             {
             }
         }
@@ -119,13 +103,13 @@ public class Counter : MonoBehaviour
     {
         if (BoardLogic.instance.listRowCounter.Contains(this))
         {
-            // The initial text comes from GetRowValue1, while later updates use GetRowValue, so
-            // the first frame can differ from the next.
-            SetText(BoardLogic.instance.GetRowValue1(BoardLogic.instance.listRowCounter.IndexOf(this)));
+            // The initial text comes from GetPlacedRowValue, while later updates use GetRowValue,
+            // so the first frame can differ from the next.
+            SetText(BoardLogic.instance.GetPlacedRowValue(BoardLogic.instance.listRowCounter.IndexOf(this)));
         }
         if (BoardLogic.instance.listColumnCounter.Contains(this))
         {
-            SetText(BoardLogic.instance.GetColumnValue1(BoardLogic.instance.listColumnCounter.IndexOf(this)));
+            SetText(BoardLogic.instance.GetPlacedColumnValue(BoardLogic.instance.listColumnCounter.IndexOf(this)));
         }
     }
 

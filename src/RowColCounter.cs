@@ -46,18 +46,11 @@ public class RowColCounter : MonoBehaviour {
 	{
 		if (Board.instance.listTextRowCounter.Contains(this))
 		{
-			if (Board.instance.GetRowValue2(Board.instance.listTextRowCounter.IndexOf(this)) != 0)
+			if (Board.instance.GetPreviewRowValue(Board.instance.listTextRowCounter.IndexOf(this)) != 0)
 			{
                 textNumber.color = colorRed;
 				textNumber.gameObject.transform.DOScale(1.3f, 0.5f);
-				if (Board.instance.GetRowValue2(Board.instance.listTextRowCounter.IndexOf(this)).ToString() != Board.instance.GetRowValue(Board.instance.listTextRowCounter.IndexOf(this)).ToString())
-				{
-					UpdateText();
-				}
-				else
-				{
-					UpdateText();
-				}
+				UpdateText();
 			}
 			else
 			{
@@ -69,18 +62,11 @@ public class RowColCounter : MonoBehaviour {
 
 		else if (Board.instance.listTextColumnCounter.Contains(this))
 		{
-			if (Board.instance.GetColumnValue2(Board.instance.listTextColumnCounter.IndexOf(this)) != 0)
+			if (Board.instance.GetPreviewColumnValue(Board.instance.listTextColumnCounter.IndexOf(this)) != 0)
 			{
                 textNumber.color = colorRed;
 				textNumber.gameObject.transform.DOScale(1.3f, 0.5f);
-				if (Board.instance.GetColumnValue2(Board.instance.listTextColumnCounter.IndexOf(this)).ToString() != Board.instance.GetColumnValue(Board.instance.listTextColumnCounter.IndexOf(this)).ToString())
-				{
-					UpdateText();
-				}
-				else
-				{
-					UpdateText();
-				}
+				UpdateText();
 			}
 			else
 			{
@@ -105,14 +91,14 @@ public class RowColCounter : MonoBehaviour {
 	{
 		if (Board.instance.listTextRowCounter.Contains(this))
 		{
-			if (Board.instance.GetRowValue2(Board.instance.listTextRowCounter.IndexOf(this)) != 0)
+			if (Board.instance.GetPreviewRowValue(Board.instance.listTextRowCounter.IndexOf(this)) != 0)
 			{
 			}
 		}
 
 		if (Board.instance.listTextColumnCounter.Contains(this))
 		{
-			if (Board.instance.GetColumnValue2(Board.instance.listTextColumnCounter.IndexOf(this)) != 0)
+			if (Board.instance.GetPreviewColumnValue(Board.instance.listTextColumnCounter.IndexOf(this)) != 0)
 			{
 			}
 		}
@@ -136,12 +122,12 @@ public class RowColCounter : MonoBehaviour {
 	{
 		if (Board.instance.listTextRowCounter.Contains(this))
 		{
-			SetText(Board.instance.GetRowValue1(Board.instance.listTextRowCounter.IndexOf(this)));
+			SetText(Board.instance.GetPlacedRowValue(Board.instance.listTextRowCounter.IndexOf(this)));
 		}
 
 		if (Board.instance.listTextColumnCounter.Contains(this))
 		{
-			SetText(Board.instance.GetColumnValue1(Board.instance.listTextColumnCounter.IndexOf(this)));
+			SetText(Board.instance.GetPlacedColumnValue(Board.instance.listTextColumnCounter.IndexOf(this)));
 		}
 	}
 }

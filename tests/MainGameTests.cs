@@ -36,13 +36,13 @@ namespace Tests
             Host.Frames(1);
             Input.SetPointer(true, Camera.main.WorldToScreenPoint(new Vector3(-0.5f, 2.5f)));
             Host.Frames(2);
-            Assert.Equal(4, BoardLogic.instance.GetRowValue2(0));
+            Assert.Equal(4, BoardLogic.instance.GetPreviewRowValue(0));
             Assert.Equal("9", BoardLogic.instance.listRowCounter[0].textNumber.text);
             Assert.NotEqual(Color.white, BoardLogic.instance.listRowCounter[0].textNumber.color);
             Input.SetPointer(false, Camera.main.WorldToScreenPoint(new Vector3(-0.5f, 2.5f)));
             Host.Wait(0.3f);
             Assert.Equal(4, Cell(0, 2));
-            Assert.Equal(0, BoardLogic.instance.GetRowValue2(0));
+            Assert.Equal(0, BoardLogic.instance.GetPreviewRowValue(0));
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace Tests
             Assert.Equal("0", CanvasTutorial2.instance.textNumOfTutorial.text);
             DragShape(-2.2f, -4.5f, 2, 0.5f);
             Host.Wait(3f);
-            Assert.Equal(10, Board.instance.GetRowValue1(1));
+            Assert.Equal(10, Board.instance.GetPlacedRowValue(1));
             Tap("Button_GotIt");
             Host.Wait(5f);
             Assert.Equal("Home", Engine.activeScene);
@@ -130,8 +130,8 @@ namespace Tests
             Assert.NotEqual(before, GameController.instance.hand.transform.position);
             DragShape(0, -4.5f, -0.5f, 0);
             Host.Wait(3f);
-            Assert.Equal(10, Board.instance.GetRowValue1(1));
-            Assert.Equal(10, Board.instance.GetColumnValue1(2));
+            Assert.Equal(10, Board.instance.GetPlacedRowValue(1));
+            Assert.Equal(10, Board.instance.GetPlacedColumnValue(2));
             Tap("Button_GotIt");
             Host.Wait(5f);
             Assert.Equal("MainGameRotateNewLogic", Engine.activeScene);
