@@ -99,10 +99,9 @@ public class BlockBehavior : MonoBehaviour
         // lets each cell pick its own value.
         if (GetIntFromEnd(this.gameObject.name) == 6)
         {
-            List<int> listValue = new List<int>();
             // Assumes the piece has exactly four children, since listValue always holds four
             // entries.
-            listValue = CreateListValue();
+            List<int> listValue = CreateListValue();
 
             for (int i = 0; i < transform.childCount; i++)
             {
@@ -156,27 +155,27 @@ public class BlockBehavior : MonoBehaviour
     {
         // Weights for results 0..6: the two ends get 40 each, the middle five 100 each, out of 580
         // in total, so 0 comes up with probability 40/580, about 6.9%.
-        List<int> vs = new List<int> { 40, 100, 100, 100, 100, 100, 40 };
-        int jumlah = 0;
-        foreach (var i in vs)
+        List<int> weights = new List<int> { 40, 100, 100, 100, 100, 100, 40 };
+        int sum = 0;
+        foreach (var i in weights)
         {
-            jumlah += i;
+            sum += i;
         }
 
         int result = 0;
         // Range with int bounds excludes the maximum, so r runs 1..580 and each value i owns the
         // slice (prev, current].
-        int r = Random.Range(1, jumlah + 1);
-        jumlah = 0;
+        int r = Random.Range(1, sum + 1);
+        sum = 0;
 
-        for (int i = 0; i < vs.Count; i++)
+        for (int i = 0; i < weights.Count; i++)
         {
-            var a = vs[i];
+            var weight = weights[i];
 
-            int prev = jumlah;
-            jumlah += a;
+            int prev = sum;
+            sum += weight;
 
-            int current = jumlah;
+            int current = sum;
 
             if (r > prev && r <= current)
             {

@@ -147,9 +147,8 @@ public class Board : MonoBehaviour
 
     public List<List<CellMold>> ConvertCellsMoldInfoToCellMold(List<List<CellMoldInfo>> list)
     {
-        var cellMoldInfoList = list;
         var cellMolds = new List<List<CellMold>>();
-        foreach (var rowList in cellMoldInfoList)
+        foreach (var rowList in list)
         {
             var temp = new List<CellMold>();
             foreach (var cellMoldInfo in rowList)
@@ -162,7 +161,7 @@ public class Board : MonoBehaviour
                 cell.value = cellMoldInfo.value;
                 // Count() - 1 and Count() - 2 are ints, so the division truncates. With 6 rows, (6
                 // - 1) / 2 is 2, not 2.5.
-                var newPos = new Vector3(cell.position.x * distance - distance * ((cellMoldInfoList.Count() - 1) / 2),
+                var newPos = new Vector3(cell.position.x * distance - distance * ((list.Count() - 1) / 2),
                     cell.position.y * distance - distance * ((rowList.Count() - 2) / 2) - distance, -3);
                 cell.transform.localPosition = newPos;
                 if (cell.IsFilledByCell)
@@ -455,7 +454,7 @@ public class Board : MonoBehaviour
     }
 
     // đặt cell bóng đổ lên board
-    public void PutCellOnBoard1(Shape shape)
+    public void PutCellShadowOnBoard(Shape shape)
     {
         var noCellWasPlaced = CheckShapeCanFillInBoard(shape);
         ClearCellMoldShadow();
@@ -696,7 +695,7 @@ public class Board : MonoBehaviour
             var pos = item.transform.position;
             pos.z = -7;
             var tempObj = Instantiate(item.gameObject, pos, Quaternion.identity, transform);
-            var rb = tempObj.gameObject.AddComponent<Rigidbody2D>();
+            var rb = tempObj.AddComponent<Rigidbody2D>();
             rb.simulated = false;
             rb.mass = 7;
             rb.angularDrag = 0.05f;
@@ -970,7 +969,7 @@ public class Board : MonoBehaviour
                     {
                         // The combo reward grows with the sum 1..comboStreak. A streak of 3 pays
                         // bonusScore * 6 before the clear-all bonus is added.
-                        var comboStreakRewardScore = TenxConst.bonusScore * Factorial(comboStreak);
+                        var comboStreakRewardScore = TenxConst.bonusScore * SumTo(comboStreak);
                         GameController.instance.AddScore(comboStreakRewardScore);
                         GameController.instance.UpdateUIScore();
                         var bonus = TenxConst.clearAll;
@@ -985,7 +984,7 @@ public class Board : MonoBehaviour
                             // comboStreakBonus - comboStreak > 0 means at least one pass cleared
                             // two or more lines at once. Each multi-line pass adds its full line
                             // count to comboStreakBonus, but a single-line pass adds only 1.
-                            var multiLineBonus = TenxConst.bonusScore * Factorial(comboStreakBonus);
+                            var multiLineBonus = TenxConst.bonusScore * SumTo(comboStreakBonus);
                             GameController.instance.AddScore(multiLineBonus);
                             GameController.instance.UpdateUIScore();
                             var notify1 = LocalizationManager.instance.GetLocalizedValue("tenx_bonus_multiline") +
@@ -1000,7 +999,7 @@ public class Board : MonoBehaviour
                     }
                     else
                     {
-                        var score = TenxConst.bonusScore * Factorial(comboStreak);
+                        var score = TenxConst.bonusScore * SumTo(comboStreak);
                         GameController.instance.AddScore(score);
                         GameController.instance.UpdateUIScore();
                         var noti = comboStreak + " " +
@@ -1008,7 +1007,7 @@ public class Board : MonoBehaviour
                                    score;
                         if (comboStreakBonus - comboStreak > 0)
                         {
-                            var bonus = TenxConst.bonusScore * Factorial(comboStreakBonus);
+                            var bonus = TenxConst.bonusScore * SumTo(comboStreakBonus);
                             GameController.instance.AddScore(bonus);
                             GameController.instance.UpdateUIScore();
                             var noti1 = LocalizationManager.instance.GetLocalizedValue("tenx_bonus_multiline") + " +" +
@@ -1025,7 +1024,7 @@ public class Board : MonoBehaviour
                 {
                     if (comboStreakBonus - comboStreak > 0)
                     {
-                        var multiLineBonus = TenxConst.bonusScore * Factorial(comboStreakBonus);
+                        var multiLineBonus = TenxConst.bonusScore * SumTo(comboStreakBonus);
                         var notify1 = LocalizationManager.instance.GetLocalizedValue("tenx_bonus_multiline") + " +" +
                                       multiLineBonus;
                         GameController.instance.AddScore(multiLineBonus);
@@ -1147,10 +1146,10 @@ public class Board : MonoBehaviour
     }
 
     /// <summary>
-    /// Despite the name, this returns the sum 1 + 2 + ... + i, not a product. For example, 4 gives
-    /// 10 and 1 gives 1. An input of 0 returns 0 without entering the loop.
+    /// The sum 1 + 2 + ... + i. For example, 4 gives 10 and 1 gives 1. An input of 0 returns 0
+    /// without entering the loop.
     /// </summary>
-    private int Factorial(int i)
+    private int SumTo(int i)
     {
         var answer = 0;
         while (i != 0)
@@ -1242,7 +1241,7 @@ public class Board : MonoBehaviour
             var pos = cellMold.transform.position;
             pos.z = -7;
             var cellGameObj = Instantiate(cell, pos, Quaternion.identity, transform);
-            var rb = cellGameObj.gameObject.AddComponent<Rigidbody2D>();
+            var rb = cellGameObj.AddComponent<Rigidbody2D>();
             rb.simulated = false;
             rb.mass = 7;
             rb.angularDrag = 0.05f;
@@ -1301,7 +1300,7 @@ public class Board : MonoBehaviour
                 var pos = cellMold.transform.position;
                 pos.z = -7;
                 var cellGameObj = Instantiate(cell, pos, Quaternion.identity, transform);
-                var rb = cellGameObj.gameObject.AddComponent<Rigidbody2D>();
+                var rb = cellGameObj.AddComponent<Rigidbody2D>();
                 rb.simulated = false;
                 rb.mass = 7;
                 rb.angularDrag = 0.05f;
@@ -1348,7 +1347,7 @@ public class Board : MonoBehaviour
                 var pos = cellMold.transform.position;
                 pos.z = -7;
                 var cellGameObj = Instantiate(cell, pos, Quaternion.identity, transform);
-                var rb = cellGameObj.gameObject.AddComponent<Rigidbody2D>();
+                var rb = cellGameObj.AddComponent<Rigidbody2D>();
                 rb.simulated = false;
                 rb.mass = 7;
                 rb.angularDrag = 0.05f;
@@ -1547,12 +1546,9 @@ public class Board : MonoBehaviour
     /// </summary>
     public bool CheckBoardFull()
     {
-        var result = true;
         if (cellsMold == null)
             return false;
-        result = !CheckCellMoldEmptyCanMatchWithShapeUsedMagicHat();
-
-        return result;
+        return !CheckCellMoldEmptyCanMatchWithShapeUsedMagicHat();
     }
 
     /// <summary>
@@ -1562,25 +1558,25 @@ public class Board : MonoBehaviour
     public bool CheckCellMoldEmptyCanMatchWithShapeUsedMagicHat()
     {
         var cellMolds = GetListCellMoldNotFilled();
-        var isBoardFull = false;
+        var canMatch = false;
         if (cellMolds.Count() == 0)
-            return isBoardFull;
+            return canMatch;
         foreach (var cell in cellMolds)
         {
             if (GetColumnValue((int) cell.position.x) < 10)
             {
-                isBoardFull = true;
+                canMatch = true;
                 break;
             }
 
             if (GetRowValue((int) cell.position.y) < 10)
             {
-                isBoardFull = true;
+                canMatch = true;
                 break;
             }
         }
 
-        return isBoardFull;
+        return canMatch;
     }
 
     public List<CellMold> GetCellMoldAround(Vector2 pos)
@@ -2191,7 +2187,7 @@ public class Board : MonoBehaviour
                 if (CheckCellValueMatchValueWithRowCol(item.value))
                 {
                     shape.ChangeShape(item);
-                    var anim = shape.cells[0].gameObject.transform.DOScale(new Vector3(0, 0, 0), 0.2f);
+                    shape.cells[0].gameObject.transform.DOScale(new Vector3(0, 0, 0), 0.2f);
                     break;
                 }
         }
@@ -2229,7 +2225,7 @@ public class Board : MonoBehaviour
             shape.cells[0].value = newNumber;
             SpriteHelper.ChangeSprite(shape.cells[0].gameObject,
                 SkinManager.instance.GetCurrentSkin()[shape.cells[0].value]);
-            var anim = shape.cells[0].gameObject.transform.DOScale(new Vector3(0, 0, 0), 0.2f);
+            shape.cells[0].gameObject.transform.DOScale(new Vector3(0, 0, 0), 0.2f);
         }
 
         AudioManager.instance.PlayAudio(AudioManager.instance.audioCreateBonus);

@@ -26,8 +26,7 @@ public class Cell : MonoBehaviour
         {
             // Built fresh on every read, so changing the returned struct never touches the
             // component.
-            CellInfo _cellInfo = new CellInfo(position, value);
-            return _cellInfo;
+            return new CellInfo(position, value);
         }
     }
 

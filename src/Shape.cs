@@ -91,7 +91,7 @@ public class Shape : MonoBehaviour
     public List<Cell> GetListCell(List<CellInfo> listCellInfo)
     {
         List<Cell> result = new List<Cell>();
-        Board board = GameObject.Find("Board").GetComponent<Board>();        //Currrent skin sprites
+        //Currrent skin sprites
         List < Sprite > skinCurrentSprites = SkinManager.instance.GetCurrentSkin();
         if (GameController.instance.tutorialMode)
         {
@@ -139,12 +139,13 @@ public class Shape : MonoBehaviour
     }
 
     /// <summary>
-    /// Restored cells already carry their positions and rotationAngle. SetPositionAllCell1 only
-    /// lays them out and does not re-randomise the layout the way SetPositionAllCell does.
+    /// Restored cells already carry their positions and rotationAngle.
+    /// SetPositionAllCellWithoutRandom only lays them out and does not re-randomise the layout the
+    /// way SetPositionAllCell does.
     /// </summary>
     public void DrawSavedCells()
     {
-        SetPositionAllCell1();
+        SetPositionAllCellWithoutRandom();
     }
 
     //Ham random cells tu 1-4 cells
@@ -334,7 +335,7 @@ public class Shape : MonoBehaviour
     }
 
     //Tinh toán vị trí các ô
-    public void SetPositionAllCell3()
+    public void CalculateOriginalPos()
     {
         // Spacing is 0.7 of the board spacing. Example: with a board spacing of 1.0, a 4-cell
         // piece puts (0,0) at (-0.35,-0.35) and (1,1) at (0.35,0.35), which centres the block on
@@ -386,7 +387,7 @@ public class Shape : MonoBehaviour
     /// Same layout as SetPositionAllCell, but it keeps the stored logical positions and
     /// rotationAngle. Saved pieces and pieces merged into one cell use this.
     /// </summary>
-    public void SetPositionAllCell1()
+    public void SetPositionAllCellWithoutRandom()
     {
         float beginX = TenxConst.cellDistanceOnBoard * 0.7f ;
         float offsetY = 0f;
@@ -663,7 +664,7 @@ public class Shape : MonoBehaviour
         int i = 0;
         // Recomputes the rest layout from the logical positions first, so the tween targets follow
         // any position changes made since the last layout.
-        SetPositionAllCell3();
+        CalculateOriginalPos();
         foreach (Cell cell in cells)
         {
             cell.transform.DOLocalMove(originalPos[i], 0.3f);
@@ -767,20 +768,19 @@ public class Shape : MonoBehaviour
             case 180:
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Tweener anim;
                     if (i == 0)
                     {
-                        anim = cells[i].transform.DOLocalMoveY(listPos[cells.Count - 1 - i].y, duration);
+                        cells[i].transform.DOLocalMoveY(listPos[cells.Count - 1 - i].y, duration);
                     }
                     else
                     {
                         if (i % 2 == 1)
                         {
-                            anim = cells[i].transform.DOLocalMoveX(listPos[i - 1].x, duration);
+                            cells[i].transform.DOLocalMoveX(listPos[i - 1].x, duration);
                         }
                         if (i % 2 == 0)
                         {
-                            anim = cells[i].transform.DOLocalMoveY(listPos[i - 1].y, duration);
+                            cells[i].transform.DOLocalMoveY(listPos[i - 1].y, duration);
                         }
                     }
                     cells[i].position = ChangePos(cells[i].position);
@@ -790,22 +790,21 @@ public class Shape : MonoBehaviour
             case 270:
                 for (int i = 0; i < cells.Count; i++)
                 {
-                    Tweener anim;
                     if (i == 0)
                     {
-                        anim = cells[i].transform.DOLocalMoveX(listPos[cells.Count - 1 - i].x, duration);
+                        cells[i].transform.DOLocalMoveX(listPos[cells.Count - 1 - i].x, duration);
                     }
                     else
                     {
                         if (i % 2 == 1)
                         {
-                            anim = cells[i].transform.DOLocalMoveY(listPos[i - 1].y, duration);
+                            cells[i].transform.DOLocalMoveY(listPos[i - 1].y, duration);
                         }
                         if (i % 2 == 0)
                         {
-                            anim = cells[i].transform.DOLocalMoveX(listPos[i - 1].x, duration);
+                            cells[i].transform.DOLocalMoveX(listPos[i - 1].x, duration);
                         }
-                        anim = cells[i].transform.DOLocalMove(listPos[i - 1], duration);
+                        cells[i].transform.DOLocalMove(listPos[i - 1], duration);
                     }
                     cells[i].position = ChangePos(cells[i].position);
                 }
@@ -978,13 +977,13 @@ public class Shape : MonoBehaviour
         }
         else if (cells.Count() == 2)
         {
-            Vector2 reuslt2 = GetAverage2Coordinates((Vector2)this.cells[0].transform.position, (Vector2)this.cells[1].transform.position);
-            result = new Vector3(reuslt2.x, reuslt2.y, -4);
+            Vector2 midpoint = GetAverage2Coordinates((Vector2)this.cells[0].transform.position, (Vector2)this.cells[1].transform.position);
+            result = new Vector3(midpoint.x, midpoint.y, -4);
         }
         else
         {
-            Vector2 reuslt2 = GetAverage2Coordinates((Vector2)this.cells[0].transform.position, (Vector2)this.cells[2].transform.position);
-            result = new Vector3(reuslt2.x, reuslt2.y, -4);
+            Vector2 midpoint = GetAverage2Coordinates((Vector2)this.cells[0].transform.position, (Vector2)this.cells[2].transform.position);
+            result = new Vector3(midpoint.x, midpoint.y, -4);
         }
         return result;
     }
@@ -994,14 +993,13 @@ public class Shape : MonoBehaviour
     /// <param name="cell"></param>
     public void ChangeShape(Cell cell)
     {
-        Cell _cell = cell;
-        _cell.position = cellPositions[0];
-        List<Cell> cellDeletes = cells.Where(c => c != _cell).ToList();
+        cell.position = cellPositions[0];
+        List<Cell> cellDeletes = cells.Where(c => c != cell).ToList();
         cells.Clear();
-        cells.Add(_cell);
+        cells.Add(cell);
         cellDeletes.ForEach(c => Destroy(c.gameObject));
 
-        SetPositionAllCell1();
+        SetPositionAllCellWithoutRandom();
     }
     /// <summary>
     /// chuyển đổi hình có nhiều cell thành hình 1 cell
@@ -1015,7 +1013,7 @@ public class Shape : MonoBehaviour
         cells.Add(_cell);
         cellDeletes.ForEach(c => Destroy(c.gameObject));
 
-        SetPositionAllCell1();
+        SetPositionAllCellWithoutRandom();
     }
 
     /// <summary>
@@ -1033,13 +1031,12 @@ public class Shape : MonoBehaviour
         cells.Add(_cell);
         cellDeletes.ForEach(c => Destroy(c.gameObject));
 
-        SetPositionAllCell1();
+        SetPositionAllCellWithoutRandom();
 
     }
     //Ham khi shape duoc keo ra se nho di
     public void SetScaleCell()
     {
-        Board board = GameObject.Find("Board").GetComponent<Board>();
         foreach (Cell cell in cells)
         {
             cell.transform.DOScale(new Vector3(0.92f, 0.92f, 1), 0.15f);
@@ -1229,11 +1226,7 @@ public class Shape : MonoBehaviour
     }
     public void SetPositionToDefault()
     {
-        Tweener anim = gameObject.transform.DOLocalMove(new Vector3(0, 0, 0), 0.3f);
-        anim.OnComplete(() =>
-        {
-            Board board = GameObject.Find("Board").GetComponent<Board>();
-        });
+        gameObject.transform.DOLocalMove(new Vector3(0, 0, 0), 0.3f);
     }
     public void HideRedBGOfAllCounter()
     {
@@ -1249,7 +1242,7 @@ public class Shape : MonoBehaviour
             foreach (Cell cell in cells)
             {
                 Vector3 pos = originalPos[cells.IndexOf(cell)];
-                cell.gameObject.transform.localPosition = pos = pos * 1.2f;
+                cell.gameObject.transform.localPosition = pos * 1.2f;
             }
         }
     }
@@ -1264,7 +1257,7 @@ public class Shape : MonoBehaviour
             {
                 Vector3 pos = originalPos[cells.IndexOf(cell)];
                 pos = pos * 1.2f;
-                cell.gameObject.transform.localPosition = pos = pos / 1.2f;
+                cell.gameObject.transform.localPosition = pos / 1.2f;
             }
         }
     }

@@ -163,7 +163,7 @@ public class ShapeBehavior : MonoBehaviour
 			Shape thisShape = GetComponent<Shape>();
 			// This refreshes the board's shadow cells under the piece. OnMouseUp relies on
 			// listCellShadow2 being filled here to decide whether a drop is a placement.
-			Board.instance.PutCellOnBoard1(thisShape);
+			Board.instance.PutCellShadowOnBoard(thisShape);
 
 			//Display Magic Hat letting user know they select that Magic theme
 			if (GameController.instance.tutorialMode)
@@ -422,7 +422,7 @@ public class ShapeBehavior : MonoBehaviour
 		// in the game becomes linear.
 		DOTween.defaultEaseType = Ease.Linear;
 		var shapeSequence = DOTween.Sequence();
-		var moveMagicTween = (Tween) null;
+		Tween moveMagicTween = null;
 		shapeSequence.OnStart(() => { GameController.instance.DisableTouch(); });
 		var targetPos = new Vector3();
 		switch (shape.index)
@@ -565,8 +565,7 @@ public class ShapeBehavior : MonoBehaviour
 	/// </summary>
 	public void HandAnimation1()
 	{
-		var posList = new List<Vector3>();
-		var listCell = new List<CellMold>();
+		List<CellMold> listCell;
 		if (GameController.instance.tutorialMode)
 		{
 			if (CanvasTutorial1.instance)
@@ -941,18 +940,18 @@ public class ShapeBehavior : MonoBehaviour
 				switch (shape.index)
 				{
 					case 0:
-						((ShapeBehavior) SpawnManager.instance.Shape2.GetComponent(typeof(ShapeBehavior))).EnableDrag();
+						SpawnManager.instance.Shape2.GetComponent<ShapeBehavior>().EnableDrag();
 						GameController.instance.EnableTouch();
-						((ShapeBehavior) SpawnManager.instance.Shape2.GetComponent(typeof(ShapeBehavior))).EnableCells();
+						SpawnManager.instance.Shape2.GetComponent<ShapeBehavior>().EnableCells();
 						listPos = Board.instance.FindPositionForHandTutorial();
 						GameController.instance.PlayLoopAnimationMove(GameController.instance.hand,
 							SpawnManager.instance.Shape2.transform.position,
 							listPos[UnityEngine.Random.Range(0, listPos.Count)]);
 						break;
 					case 1:
-						((ShapeBehavior) SM.Shape3.GetComponent(typeof(ShapeBehavior))).EnableDrag();
+						SM.Shape3.GetComponent<ShapeBehavior>().EnableDrag();
 						GameController.instance.EnableTouch();
-						((ShapeBehavior) SM.Shape3.GetComponent(typeof(ShapeBehavior))).EnableCells();
+						SM.Shape3.GetComponent<ShapeBehavior>().EnableCells();
 						var listCell = Board.instance.GetListCellMoldNotFilled();
 						GameController.instance.PlayLoopAnimationMove(GameController.instance.hand,
 							SpawnManager.instance.Shape3.transform.position,
@@ -1007,7 +1006,7 @@ public class ShapeBehavior : MonoBehaviour
 		{
 			text.gameObject.SetActive(true);
 			text.color = new Color(1f, 1f, 1f, 1f);
-			Tweener anim = text.transform.DOMove(pos, 0.1f);
+			text.transform.DOMove(pos, 0.1f);
 			pos.x += distance;
 			yield return new WaitForSeconds(0.1f);
 		}
@@ -1015,7 +1014,7 @@ public class ShapeBehavior : MonoBehaviour
         // The counter turns red (228, 54, 25 on a 255 scale) and pulses between scales 1 and 1.3
         // without end, until the scene changes.
         counter.textNumber.color = new Color(228f / 255, 54f / 255, 25f / 255, 1f);
-        Tweener animScale = counter.transform.DOScale(scale, 0.25f).SetId("tut_anim").SetLoops(-1, LoopType.Yoyo);
+        counter.transform.DOScale(scale, 0.25f).SetId("tut_anim").SetLoops(-1, LoopType.Yoyo);
 		ButtonTutorial btnGotIt = GameController.instance.InstantiateButtonGotIt(new Vector3(0f,pos.y-1f,-3));
 		// A SortingGroup with order 2 is added so the button draws as one group above lower
 		// orders.
@@ -1057,7 +1056,7 @@ public class ShapeBehavior : MonoBehaviour
 			{
 				Destroy(btnGotIt.gameObject);
 				//for overlay
-				Tweener tweenOverlay = overlay.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().DOFade(0, 0.5f)
+				overlay.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().DOFade(0, 0.5f)
 					.SetDelay(0.5f).OnStart(() =>
 					{
 						Destroy(txt.gameObject);
@@ -1104,8 +1103,8 @@ public class ShapeBehavior : MonoBehaviour
 		counterCol.isRedNumber = true;
 		counterRow.textNumber.color = new Color(228f / 255, 54f / 255, 25f / 255, 1f);
 		counterCol.textNumber.color = new Color(228f / 255, 54f / 255, 25f / 255, 1f);
-		Tweener animScaleRow = counterCol.transform.DOScale(scale, 0.25f).SetLoops(-1, LoopType.Yoyo);
-		Tweener animScaleCol = counterRow.transform.DOScale(scale, 0.25f).SetLoops(-1, LoopType.Yoyo);
+		counterCol.transform.DOScale(scale, 0.25f).SetLoops(-1, LoopType.Yoyo);
+		counterRow.transform.DOScale(scale, 0.25f).SetLoops(-1, LoopType.Yoyo);
 		
 		ButtonTutorial btnGotIt = GameController.instance.InstantiateButtonGotIt(new Vector3(0f,pos.y-1f,-1f));
 		btnGotIt.gameObject.AddComponent(typeof(SortingGroup));
@@ -1138,7 +1137,7 @@ public class ShapeBehavior : MonoBehaviour
 			{
 				Destroy(btnGotIt.gameObject);
 				//for overlay
-				Tweener tweenOverlay = overlay.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().DOFade(0, 0.5f)
+				overlay.transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>().DOFade(0, 0.5f)
 					.SetDelay(0.5f).OnStart(() =>
 					{
 						Destroy(txtUGotIt.gameObject);

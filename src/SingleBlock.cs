@@ -53,7 +53,7 @@ public class SingleBlock : MonoBehaviour
         var animScaleUp = _transform.DOScale(1.3f, 0.2f);
         animScaleUp.OnStart(() =>
         {
-            var animRotate = _transform.DORotate(new Vector3(0, 0, 1080), 0.5f, RotateMode.FastBeyond360).SetEase(Ease.InCirc);
+            _transform.DORotate(new Vector3(0, 0, 1080), 0.5f, RotateMode.FastBeyond360).SetEase(Ease.InCirc);
         });
         seq.Append(animScaleUp);
 

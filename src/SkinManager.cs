@@ -87,22 +87,22 @@ public class SkinManager : MonoBehaviour
 		return SkinType.SkinA;
 	}
 
-	public SkinType1 GetCurrentSkinName()
+	public SkinName GetCurrentSkinName()
 	{
 		switch (currentSkin)
 		{
 			case 1:
-				return SkinType1.Wooden;
+				return SkinName.Wooden;
 			case 2:
-				return SkinType1.Color;
+				return SkinName.Color;
 			case 3:
-				return SkinType1.Engraving;
+				return SkinName.Engraving;
 			case 4:
-				return SkinType1.Leather;
+				return SkinName.Leather;
 
 		}
 		// Unknown numbers fall back to Wooden.
-		return SkinType1.Wooden;
+		return SkinName.Wooden;
 	}
 
 	// Update is called once per frame

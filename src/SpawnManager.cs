@@ -98,11 +98,11 @@ public class SpawnManager : MonoBehaviour
             listCells[1].transform.position = Board.instance.cellsMold[0][1].transform.position;
 
             // The distance is read from localPosition after the snap. Reading it after
-            // SetPositionAllCell1 would measure the rearranged layout instead.
+            // SetPositionAllCellWithoutRandom would measure the rearranged layout instead.
             GameController.instance.distanceOfCellWhenDrag = Shape1.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape1.SetPositionAllCell1();
+            Shape1.SetPositionAllCellWithoutRandom();
         }
         else if (Shape2.cells.Count >= 2)
         {
@@ -114,7 +114,7 @@ public class SpawnManager : MonoBehaviour
             GameController.instance.distanceOfCellWhenDrag = Shape2.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape2.SetPositionAllCell1();
+            Shape2.SetPositionAllCellWithoutRandom();
         }
         else if (Shape3.cells.Count >= 2)
         {
@@ -126,7 +126,7 @@ public class SpawnManager : MonoBehaviour
             GameController.instance.distanceOfCellWhenDrag = Shape3.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape3.SetPositionAllCell1();
+            Shape3.SetPositionAllCellWithoutRandom();
         }
     }
 
@@ -192,7 +192,7 @@ public class SpawnManager : MonoBehaviour
             GameController.instance.distanceOfCellWhenDrag = Shape1.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape1.SetPositionAllCell1();
+            Shape1.SetPositionAllCellWithoutRandom();
         }
         else if (Shape2.cells.Count >= 2)
         {
@@ -205,7 +205,7 @@ public class SpawnManager : MonoBehaviour
             GameController.instance.distanceOfCellWhenDrag = Shape2.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape2.SetPositionAllCell1();
+            Shape2.SetPositionAllCellWithoutRandom();
         }
         else if (Shape3.cells.Count >= 2)
         {
@@ -218,7 +218,7 @@ public class SpawnManager : MonoBehaviour
             GameController.instance.distanceOfCellWhenDrag = Shape3.Vector2Distance(listCells[0].transform.localPosition,
                 listCells[1].transform.localPosition);
 
-            Shape3.SetPositionAllCell1();
+            Shape3.SetPositionAllCellWithoutRandom();
         }
     }
 
@@ -320,7 +320,7 @@ public class SpawnManager : MonoBehaviour
                 GameController.instance.distanceOfCellWhenDrag = Shape1.Vector2Distance(listCells[0].transform.localPosition,
                     listCells[1].transform.localPosition);
 
-                Shape1.SetPositionAllCell1();
+                Shape1.SetPositionAllCellWithoutRandom();
             }
             else if (Shape2.cells.Count >= 2)
             {
@@ -332,7 +332,7 @@ public class SpawnManager : MonoBehaviour
                 GameController.instance.distanceOfCellWhenDrag = Shape2.Vector2Distance(listCells[0].transform.localPosition,
                     listCells[1].transform.localPosition);
 
-                Shape2.SetPositionAllCell1();
+                Shape2.SetPositionAllCellWithoutRandom();
             }
             else if (Shape3.cells.Count >= 2)
             {
@@ -344,7 +344,7 @@ public class SpawnManager : MonoBehaviour
                 GameController.instance.distanceOfCellWhenDrag = Shape3.Vector2Distance(listCells[0].transform.localPosition,
                     listCells[1].transform.localPosition);
 
-                Shape3.SetPositionAllCell1();
+                Shape3.SetPositionAllCellWithoutRandom();
             }
         }
         catch (Exception) { 

@@ -28,7 +28,7 @@ public class SpriteHelper
 		obj.GetComponent<SpriteRenderer>().material.color = color;
 	}
 
-	public static SpriteRenderer GetRerender(GameObject obj)
+	public static SpriteRenderer GetRenderer(GameObject obj)
 	{
 		return obj.GetComponent<SpriteRenderer>();
 	}

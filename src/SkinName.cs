@@ -1,7 +1,7 @@
 /// <summary>
 /// Names of the block sprite sets, in the order of SkinManager's theme numbers 1 to 4.
 /// </summary>
-public enum SkinType1
+public enum SkinName
 {
     Wooden,
     Color,
