@@ -441,7 +441,7 @@ public class GameController : MonoBehaviour
     public void InitVibrate()
     {
         // A missing key defaults to 1, so vibration is on the first time the game runs.
-        this.canVibrate = PlayerPrefs.GetInt(key_vibrate, 1) == 1 ? true : false;
+        this.canVibrate = PlayerPrefs.GetInt(key_vibrate, 1) == 1;
     }
 
     public bool CheckCanVibrate()

@@ -144,7 +144,7 @@ public class GameLogicController : MonoBehaviour
 
     public void InitVibrate()
     {
-        canVibrate = PlayerPrefs.GetInt(key_vibrate, 1) == 1 ? true : false;
+        canVibrate = PlayerPrefs.GetInt(key_vibrate, 1) == 1;
     }
 
     public bool CheckCanVibrate()
@@ -234,7 +234,7 @@ public class GameLogicController : MonoBehaviour
     public void SetUpText()
     {
         // The magic hat count is read straight from PlayerPrefs with a default of 3.
-        CanvasMainGame.instance.txtMagicHatQuantity.text = PlayerPrefs.GetInt("valdalor_magichat_quantity", 3).ToString();
+        CanvasMainGame.instance.txtMagicHatQuantity.text = PlayerPrefs.GetInt(MagicHatManager.magicHatId, MagicHatManager.defaultValue).ToString();
         CanvasMainGame.instance.txtScore.text = score.ToString();
         CanvasMainGame.instance.txtBestScore.text = bestScore.ToString();
     }

@@ -206,12 +206,8 @@ public class GameStateManager : MonoBehaviour
         }
         else
         {
-            if (!GameController.instance.isRotateMode)
-            {
-                return File.Exists(filePath);
-            }
+            return File.Exists(filePath);
         }
-        return false;
     }
 
     public bool IsFileExisting(string _filePath)
@@ -231,7 +227,7 @@ public class GameStateManager : MonoBehaviour
             if (IsFileExisting(filePathRotateMode))
             {
                 // The counter is reset only when a save file actually existed.
-                UnityEngine.PlayerPrefs.SetInt(GameController.key_quantity_of_gameover_rotate, 0);
+                PlayerPrefs.SetInt(GameController.key_quantity_of_gameover_rotate, 0);
                 File.Delete(filePathRotateMode);
             }
         }
@@ -239,7 +235,7 @@ public class GameStateManager : MonoBehaviour
         {
             if (IsFileExisting(filePath))
             {
-                UnityEngine.PlayerPrefs.SetInt(GameController.key_quantity_of_gameover, 0);
+                PlayerPrefs.SetInt(GameController.key_quantity_of_gameover, 0);
                 File.Delete(filePath);
             }
         }

@@ -27,7 +27,7 @@ public class MagicHatManager : MonoBehaviour
 
     public void LoadMagicHatInfo()
     {
-        numOfMagicHat = PlayerPrefs.GetInt(magicHatId, MagicHatManager.defaultValue);
+        numOfMagicHat = PlayerPrefs.GetInt(magicHatId, defaultValue);
     }
 
     public void SaveMagicHatInfo()

@@ -19,7 +19,7 @@ public class PanelScoreHelper : MonoBehaviour {
     {
         // The parsed value is not used, but int.Parse still throws if the text is not a plain
         // integer.
-        int baseNumber = int.Parse(text.text);
+        int.Parse(text.text);
         text.text = number.ToString();
     }
 
@@ -30,12 +30,11 @@ public class PanelScoreHelper : MonoBehaviour {
         // of 70 ms.
         float duration = endValue* 0.005f;
 
-        int endvalue = endValue;
         int currentValue = int.Parse(text.text);
-        while(endvalue != currentValue)
+        while(endValue != currentValue)
         {
             // Counts one step at a time toward endValue, up or down.
-            currentValue += endvalue > currentValue ? 1 : -1;
+            currentValue += endValue > currentValue ? 1 : -1;
             SetText(currentValue);
             yield return new WaitForSeconds(duration);
 

@@ -16,22 +16,22 @@ public class ScoreManager : MonoBehaviour
 		{
             if (GameController.instance.isRotateMode)
             {
-                PlayerPrefs.SetInt(ScoreManager.key_best_score_rotate, bestScore);
+                PlayerPrefs.SetInt(key_best_score_rotate, bestScore);
             }
             else
             {
-                PlayerPrefs.SetInt(ScoreManager.key_best_score, bestScore);
+                PlayerPrefs.SetInt(key_best_score, bestScore);
             }
         }
         if (GameLogicController.instance)
 		{
             if (BoardLogic.instance.isRotateMode)
             {
-                PlayerPrefs.SetInt(ScoreManager.key_best_score_rotate, bestScore);
+                PlayerPrefs.SetInt(key_best_score_rotate, bestScore);
             }
             else
             {
-                PlayerPrefs.SetInt(ScoreManager.key_best_score, bestScore);
+                PlayerPrefs.SetInt(key_best_score, bestScore);
             }
         }
 
@@ -39,9 +39,7 @@ public class ScoreManager : MonoBehaviour
 
     public static int LoadBestScore()
     {
-        int bestScore = GetBestScore();
-
-        return bestScore;
+        return GetBestScore();
     }
 
 	public static int GetBestScore()
@@ -50,22 +48,22 @@ public class ScoreManager : MonoBehaviour
 		{
             if (GameController.instance.isRotateMode)
             {
-                return PlayerPrefs.GetInt(ScoreManager.key_best_score_rotate, 0);
+                return PlayerPrefs.GetInt(key_best_score_rotate, 0);
             }
             else
             {
-                return PlayerPrefs.GetInt(ScoreManager.key_best_score, 0);
+                return PlayerPrefs.GetInt(key_best_score, 0);
             }
         }
         else if (GameLogicController.instance)
 		{
             if (BoardLogic.instance.isRotateMode)
             {
-                return PlayerPrefs.GetInt(ScoreManager.key_best_score_rotate, 0);
+                return PlayerPrefs.GetInt(key_best_score_rotate, 0);
             }
             else
             {
-                return PlayerPrefs.GetInt(ScoreManager.key_best_score, 0);
+                return PlayerPrefs.GetInt(key_best_score, 0);
             }
         }
         // Outside a game (Home) the higher best score of the two modes counts, as Home shows it.
@@ -74,11 +72,11 @@ public class ScoreManager : MonoBehaviour
 
     public static int GetBestScoreNonRotate()
     {
-        return PlayerPrefs.GetInt(ScoreManager.key_best_score, 0);
+        return PlayerPrefs.GetInt(key_best_score, 0);
     }
 
     public static int GetBestScoreRotate()
     {
-        return PlayerPrefs.GetInt(ScoreManager.key_best_score_rotate, 0);
+        return PlayerPrefs.GetInt(key_best_score_rotate, 0);
     }
 }

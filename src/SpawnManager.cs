@@ -225,13 +225,13 @@ public class SpawnManager : MonoBehaviour
     public void GenerateListShapeCount()
     {
         this.listShapeCount = new List<int>();
-        int num1 = 0, num2 = 0;
+        int numOfShapeOver2Cells = 0, numOfShape4Cells = 0;
 
         // Handle cruel random
         do
         {
-            num1    = 0;
-            num2    = 0;
+            numOfShapeOver2Cells    = 0;
+            numOfShape4Cells    = 0;
             this.listShapeCount = new List<int>();
             this.listShapeCount.Add(Shape1.RandomCellCount());
             this.listShapeCount.Add(Shape2.RandomCellCount());
@@ -239,11 +239,11 @@ public class SpawnManager : MonoBehaviour
             foreach (var item in this.listShapeCount)
             {
                 if(item >= 3 )
-                    num1++;
+                    numOfShapeOver2Cells++;
                 if(item == 4)
-                    num2++;
+                    numOfShape4Cells++;
             }
-        } while (num1 >= 3 || num2 >= 2);
+        } while (numOfShapeOver2Cells >= 3 || numOfShape4Cells >= 2);
     }
 
     public void SetScaleCellOnShape()
