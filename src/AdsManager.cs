@@ -427,7 +427,7 @@ public class AdsManager : MonoBehaviour
             CanvasPause.instance.btnRewardAds.gameObject.SetActive(false);
         }
         // Polled once per frame by the coroutine.
-        yield return new WaitUntil(() => rewardBasedVideo.IsLoaded() == true);
+        yield return new WaitUntil(() => rewardBasedVideo.IsLoaded());
         if (CanvasGameover.instance)
         {
             CanvasGameover.instance.buttonRewardAds.gameObject.SetActive(true);

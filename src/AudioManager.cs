@@ -18,7 +18,7 @@ public class AudioManager : MonoBehaviour {
     // ------------------------------------- ADD AUDIO --------------------------------------------
     public AudioSource AddAudio(AudioClip clip, bool loop, bool playAwake, float vol) 
     {
-        AudioSource newAudio = (AudioSource)gameObject.AddComponent(typeof(AudioSource));
+        AudioSource newAudio = gameObject.AddComponent<AudioSource>();
         newAudio.clip = clip;
         newAudio.loop = loop;
         newAudio.playOnAwake = playAwake;
@@ -111,9 +111,7 @@ public class AudioManager : MonoBehaviour {
     // ------------------------------------- CHECK SOUND ON / OFF --------------------------------------------
     public int CheckSoundIsOn()
     {
-        int result = PlayerPrefs.GetInt(SoundId, 1);
-
-        return result;
+        return PlayerPrefs.GetInt(SoundId, 1);
     }
 
     // ------------------------------------- Use this for initialization --------------------------------------------

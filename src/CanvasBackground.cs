@@ -20,7 +20,7 @@ public class CanvasBackground : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		// With no saved value the default 0 means night, so a fresh install starts in night mode.
-		isDay = PlayerPrefs.GetInt(key_theme, 0) == 0 ? false : true;
+		isDay = PlayerPrefs.GetInt(key_theme, 0) != 0;
 		UpdateTheme();
 		// Kept across scene loads so the chosen theme stays applied without reloading it.
 		DontDestroyOnLoad(this);

@@ -50,9 +50,6 @@ public class CanvasBonus : CanvasGame {
 
     public void PlayAnimation()
     {
-        int levelGame = SceneManager.GetActiveScene().buildIndex;
-        // Screen position of the button, computed through the main camera.
-        Vector3 buttonPos = RectTransformUtility.WorldToScreenPoint(Camera.main, btn.GetComponent<RectTransform>().position);
         Sequence sequence = DOTween.Sequence();
         GameObject hatPrefab = LoadPrefab("Prefab/Canvas/Bonus/Hat");
         GameObject lightPrefab = LoadPrefab("Prefab/Canvas/Bonus/Light");

@@ -370,7 +370,7 @@ public class CanvasGameover : CanvasGame
         AudioManager.instance.PlayAudioButton1 ();
 
         GameObject _initObj = Resources.Load<GameObject>("Prefab/Canvas/CanvasShare");
-        GameObject _sharePanel = Instantiate<GameObject>(_initObj, gameObject.transform.parent.transform);
+        GameObject _sharePanel = Instantiate(_initObj, gameObject.transform.parent.transform);
 
         CanvasShareSocial shareScript = _sharePanel.GetComponent<CanvasShareSocial>();
         shareScript.imgBoardResult.sprite = CanvasMainGame.instance.textImg.sprite;

@@ -124,8 +124,8 @@ public class CanvasGameoverAds : CanvasGame
         // empty frame.
         seq.OnStart (
             () => {
-                GameObject _gameOverAds = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");
-                GameObject _uiGameover = Instantiate<GameObject>(_gameOverAds, gameObject.transform.parent.transform);
+                GameObject _gameOver = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");
+                Instantiate(_gameOver, gameObject.transform.parent.transform);
             }
         );
 

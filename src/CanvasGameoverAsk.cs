@@ -104,8 +104,8 @@ public class CanvasGameoverAsk : CanvasGame
         // this one, so both share one parent transform.
         seq.OnPlay (
             () => {
-                GameObject _gameOverAds = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");
-                GameObject _uiGameover = Instantiate<GameObject>(_gameOverAds, gameObject.transform.parent.transform);
+                GameObject _gameOver = Resources.Load<GameObject>("Prefab/Canvas/CanvasGameOver");
+                Instantiate(_gameOver, gameObject.transform.parent.transform);
             }
         );
 

@@ -131,7 +131,7 @@ public class CanvasGift : CanvasGame {
         // in.
         magicBox.transform.localScale = 0.1f * Vector3.one * 5f;
         magicBox.GetComponent<SpriteRenderer> ().color = new Color (1f, 1f, 1f, 0f);
-        Rigidbody2D rb = magicBox.gameObject.AddComponent<Rigidbody2D> ();
+        Rigidbody2D rb = magicBox.AddComponent<Rigidbody2D> ();
         // Physics stays off until DestroyAllMagicBox, which keeps the boxes still during the
         // reveal.
         rb.simulated = false;

@@ -136,8 +136,7 @@ public class CanvasHome : CanvasGame
         PlayerPrefs.SetInt(check_user_ver115, 1);
         yield return new WaitUntil(() =>
         {
-            bool test = true;
-            return FirebaseRemoteConfig.instance.isFetchedData == test;
+            return FirebaseRemoteConfig.instance.isFetchedData;
         });
         Debug.Log(Application.version);
         GameObject prefabPanelNotiUpdate = Resources.Load<GameObject>("Prefab/Canvas/CanvasRankingShowNotiUpdate");
@@ -233,7 +232,7 @@ public class CanvasHome : CanvasGame
         Debug.Log("Button Skin");
         AudioManager.instance.PlayAudioButton1();
         GameObject prefab = Resources.Load<GameObject>("Prefab/Canvas/CanvasSkin");
-        GameObject myClone = Instantiate(prefab, gameObject.transform.parent.transform);
+        Instantiate(prefab, gameObject.transform.parent.transform);
         FirebaseLogEvent.CallFirebaseLogEvent("button_skin");
 
     }
@@ -286,8 +285,7 @@ public class CanvasHome : CanvasGame
         btnGift.interactable = false;
         yield return new WaitUntil(() =>
         {
-            bool test = true;
-            return AdsManager.instance.GetRewardAds().IsLoaded() == test;
+            return AdsManager.instance.GetRewardAds().IsLoaded();
         });
         // The video overlay belongs to a gift still waiting; a gift already active keeps its look.
         panelVideo.SetActive(isWaitForNextGift);
@@ -300,7 +298,7 @@ public class CanvasHome : CanvasGame
         Debug.Log("StartCountTimeToNextGift");
         // Reloaded here because remote config may have fetched a new value after the field
         // initializer ran.
-        timeToNextGift = FirebaseRemoteConfig.freeGiftTime * 60 * 60; ;
+        timeToNextGift = FirebaseRemoteConfig.freeGiftTime * 60 * 60;
         // The time of day and the day are stored, so a resume counts the whole days between.
         TimeSpan time = DateTime.Now.TimeOfDay;
         float totalSeconds = (float)time.TotalSeconds;

@@ -106,7 +106,6 @@ public class CanvasShareSocial : CanvasGame {
 		Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
 		tex.ReadPixels(new Rect(startX, startY, width, height), 0, 0);
 		tex.Apply();
-		var bytes = tex.EncodeToPNG();
 		filePath = System.IO.Path.Combine(Application.temporaryCachePath, "sharescore.png");
 		SaveTextureToFile(tex,filePath);
 

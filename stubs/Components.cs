@@ -1,7 +1,7 @@
 // Stand-in for the engine's built-in components and assets (UnityEngine: Sprite, Texture2D,
 // RenderTexture, Material, Renderer, SpriteRenderer, SpriteMask, ParticleSystem, Animation,
-// Rigidbody2D, BoxCollider2D, AudioSource, AudioClip, TextMesh, Canvas, Camera,
-// RectTransformUtility; UnityEngine.Rendering.SortingGroup). Nothing is drawn: they hold the state
+// Rigidbody2D, BoxCollider2D, AudioSource, AudioClip, TextMesh, Canvas, Camera;
+// UnityEngine.Rendering.SortingGroup). Nothing is drawn: they hold the state
 // the scripts set, and the host prints it.
 using System;
 using System.Collections.Generic;
@@ -252,11 +252,6 @@ namespace UnityEngine
             return new Vector3((w.x - p.x) / UnitsPerPixel + Screen.width / 2f, (w.y - p.y) / UnitsPerPixel + Screen.height / 2f, w.z - p.z);
         }
         public void Render() { }
-    }
-
-    public static class RectTransformUtility
-    {
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 }
 
