@@ -28,10 +28,8 @@ public class CanvasYourRanking : CanvasGame
         get
         {
             var currentTopUser = GetCurrentTopUser();
-            var str = LocalizationManager.instance.GetLocalizedValue("tenx_rank_msg_top_user")
+            strDescription = LocalizationManager.instance.GetLocalizedValue("tenx_rank_msg_top_user")
                 .Replace("x", currentTopUser.ToString());
-
-            strDescription = str;
             return strDescription;
         }
     }

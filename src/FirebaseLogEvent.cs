@@ -21,7 +21,7 @@ public class FirebaseLogEvent
 
     public static void CallFirebaseLogEvent(string eventName, string value)
     {
-        Debug.Log(eventName + value.ToString());
+        Debug.Log(eventName + value);
         // Here an underscore is inserted, so "mode" and "rotate" log as "mode_rotate"; the console
         // line omits it.
         Firebase.Analytics.FirebaseAnalytics.LogEvent(eventName + "_" + value);
